@@ -1,0 +1,56 @@
+// Stand-in for UnityEngine.UI (no renderer here): Text, Image, Button, Scrollbar as plain state; Text.VisibleTexts() tells what the screen shows.
+using System.Linq;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI {
+    public class Graphic : MonoBehaviour {
+        public Color color = Color.white;
+    }
+
+    public class Text : Graphic {
+        public string text = "";
+
+        /// <summary>Host: the text of every enabled Text on an active object.</summary>
+        public static string[] VisibleTexts() {
+            return Object.FindObjectsOfType<Text>().Where(t => t.enabled && t.gameObject.activeInHierarchy).Select(t => t.text).ToArray();
+        }
+    }
+
+    public class Image : Graphic {
+        public Sprite sprite;
+    }
+
+    public class Selectable : MonoBehaviour {
+        public bool interactable = true;
+
+        public virtual void Select() {
+            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+
+        /// <summary>Interactable, active and enabled, and no parent CanvasGroup blocks it.</summary>
+        protected bool IsInteractable() {
+            if (!interactable || !enabled || !gameObject.activeInHierarchy) return false;
+            for (var t = transform; t != null; t = t.parent) {
+                var group = t.GetComponent<CanvasGroup>();
+                if (group != null && !group.interactable) return false;
+            }
+            return true;
+        }
+    }
+
+    public class Button : Selectable {
+        public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        public virtual void OnPointerClick(PointerEventData eventData) {
+            if (IsInteractable()) onClick.Invoke();
+        }
+    }
+
+    public class Scrollbar : Selectable {
+        public int numberOfSteps;
+        public float value;
+    }
+}
