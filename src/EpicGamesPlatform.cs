@@ -252,7 +252,8 @@ public class EpicGamesPlatform : ISocialPlatform {
     }
 
     private void UnlockUserAchievement(AchievementManager.AchievementID achievementsId) {
-        if (!hasInitialized) {
+        // Until Auth and Connect login finish there is no interface or user to unlock for.
+        if (!hasInitialized || achievementsInterface == null || userID == null) {
             return;
         }
 
@@ -260,12 +261,8 @@ public class EpicGamesPlatform : ISocialPlatform {
         string[] achievements = new[] { achievementsId.ToString() };
         VelnoTro.Log("Achievement to unlock: " + achievementsId.ToString());
         var _opts = new UnlockAchievementsOptions();
-        // Before Connect login finishes userID is still null, so the unlock request has no valid
-        // user.
         _opts.UserId = userID;
         _opts.AchievementIds = achievements;
-        // achievementsInterface is set only after Auth login succeeds; an unlock before then hits
-        // a null reference.
         achievementsInterface.UnlockAchievements(_opts, null, new OnUnlockAchievementsCompleteCallback(OnUnlockAchievement));
     }
 

@@ -50,8 +50,8 @@ public class InputManager : MonoBehaviour, InputInterface
         LevelEndScreen.LevelEndShow += SwitchInput;
         ChooseGameModePanel.GameModeShow += SwitchInput;
 
-        var standaloneInput = new StandaloneInput(cc, zucko, guide);
-        gameplay = standaloneInput;
+        var standaloneInput = forceTouchControls ? null : new StandaloneInput(cc, zucko, guide);
+        gameplay = standaloneInput != null ? standaloneInput : Input.touchSupported ? new TouchInput(cc, zucko, guide) : new MouseInput(cc, zucko, guide);
         extendedGameplay = standaloneInput;
         Log.D($"InputManager Awake input = {this.gameplay}");
     }
@@ -90,7 +90,7 @@ public class InputManager : MonoBehaviour, InputInterface
         gameplay.EnableHUD(enabled);
     }
 
-    public void EnableShotInput(bool enable)
+    public void EnableShotInput(bool enable = true)
     {
         gameplay.EnableShotInput(enable);
     }

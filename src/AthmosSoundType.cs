@@ -1,0 +1,10 @@
+/// <summary>
+/// The background atmosphere a level plays.
+/// </summary>
+public enum AthmosSoundType
+{
+    None,
+    Wind,
+    City,
+    Indoor
+}

@@ -1,0 +1,68 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using VeldeFen.GolfClubWasteland;
+
+/// <summary>
+/// Story, challenge (smart balls) or iron: saves the mode and starts at the first unfinished level.
+/// </summary>
+public class ChooseGameModePanel : MonoBehaviour
+{
+    public static event Action<bool> GameModeShow;
+
+    [SerializeField] private Button storyButton;
+    [SerializeField] private Button challengeButton;
+    [SerializeField] private Button ironButton;
+
+    private int selected;
+
+    private Button[] Buttons => new[] { storyButton, challengeButton, ironButton };
+
+    void Awake()
+    {
+        storyButton.onClick.AddListener(() => Choose(false, false));
+        challengeButton.onClick.AddListener(() => Choose(true, false));
+        ironButton.onClick.AddListener(() => Choose(true, true));
+    }
+
+    public void Show()
+    {
+        gameObject.SetActive(true);
+        selected = 0;
+        storyButton.Select();
+        AnayliticManager.ReportScreenVisit("game_mode");
+        GameModeShow?.Invoke(true);
+    }
+
+    /// <summary>
+    /// Up and down move through the modes.
+    /// </summary>
+    public void Select(Vector2 direction)
+    {
+        if (direction.y != 0)
+        {
+            selected = Mathf.Clamp(selected - (int)Mathf.Sign(direction.y), 0, 2);
+            Buttons[selected].Select();
+        }
+    }
+
+    public void Confirm()
+    {
+        Buttons[selected].onClick.Invoke();
+    }
+
+    private void Choose(bool smartBalls, bool ironMode)
+    {
+        GamePrefManager.SetGameMode(smartBalls, ironMode);
+        gameObject.SetActive(false);
+        GameModeShow?.Invoke(false);
+
+        var first = 0;
+        while (first < GameManager.instance.GetLastPlayableLevelIndex() && GameManager.instance.GetBestLevelScore(GameManager.Levels[first].FileName) > 0)
+        {
+            first++;
+        }
+        InGameGui.instance.SetUpStorySplash(true, first, null, ColorConsts.MenuColor.light, true);
+        InGameGui.instance.LoadLevel(first);
+    }
+}

@@ -1,0 +1,6 @@
+public enum SocialPlatformTarget
+{
+    None,
+    Steam,
+    EpicGames
+}

@@ -1,0 +1,16 @@
+namespace com.veldefen.input
+{
+    /// <summary>
+    /// What InputManager offers the game: gameplay input on and off, and shots on and off.
+    /// </summary>
+    public interface InputInterface
+    {
+        void InputEnabledHUD(bool enabled);
+
+        void EnableShotInput(bool enable);
+
+        void DisableInput();
+
+        void EnableInput();
+    }
+}
