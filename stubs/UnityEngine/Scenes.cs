@@ -53,6 +53,8 @@ namespace UnityEngine.SceneManagement
             }
         }
 
+        public static int sceneCount => loaded.Count;
+        public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
         public static Scene GetActiveScene() => new Scene(Active);
         public static bool SetActiveScene(Scene s) { if (!s.isLoaded || s.d == ddol) return false; active = s.d; return true; }
         public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name));
