@@ -130,7 +130,7 @@ public static partial class Scenes
             ui.AddAction("Cancel", InputActionType.Button, "/<Gamepad>/buttonEast");
             var playerInput = Add<PlayerInput>(inputGo, ("defaultActionMap", "Gameplay"));
             playerInput.actions = actions;
-            var input = Add<InputManager>(inputGo);
+            var input = Add<InputManager>(inputGo, ("forceTouchControls", ForceTouchControls));
             foreach (var (action, handler) in new (string, Action<InputAction.CallbackContext>)[] {
                 ("Gameplay/Aim", input.Aim), ("Gameplay/Shoot", input.Shoot), ("Gameplay/Zoom", input.Zoom), ("Gameplay/Move", input.Move),
                 ("Gameplay/CenterCamera", input.CenterCamera), ("Gameplay/Pause", input.Pause), ("UI/Confirm", input.Confirm),

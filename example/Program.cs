@@ -17,6 +17,10 @@ public static class Program
             Console.Error.WriteLine("usage: Example <input script> [-AUTH_TYPE exchangecode -AUTH_PASSWORD <code>]");
             return 2;
         }
+        // -forceTouchControls: the levels' InputManager uses the touch state machine; -touchscreen: the
+        // device has a touch screen (TouchInput), else the mouse emulates it (MouseInput).
+        Scenes.ForceTouchControls = Array.IndexOf(args, "-forceTouchControls") > 0;
+        Input.touchSupported = Array.IndexOf(args, "-touchscreen") > 0;
         Scenes.RegisterAll();
         SceneManager.LoadScene("PreMenuScene");
         new InputScript(Console.Out).Run(File.ReadAllLines(args[0]));

@@ -8,6 +8,9 @@ using UnityEngine.UI;
 /// </summary>
 public static partial class Scenes
 {
+    /// <summary>InputManager's editor option in the level scenes: the touch state machine instead of StandaloneInput.</summary>
+    public static bool ForceTouchControls;
+
     public static void RegisterAll()
     {
         RegisterMenuScenes();
