@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI (no renderer here): Text, Image, Button, Scrollbar as plain state; Text.VisibleTexts() tells what the screen shows.
+// Stand-in for UnityEngine.UI (no renderer here): Text, Button, Scrollbar as plain state; Text.VisibleTexts() tells what the screen shows.
 using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -15,10 +15,6 @@ namespace UnityEngine.UI {
         public static string[] VisibleTexts() {
             return Object.FindObjectsOfType<Text>().Where(t => t.enabled && t.gameObject.activeInHierarchy).Select(t => t.text).ToArray();
         }
-    }
-
-    public class Image : Graphic {
-        public Sprite sprite;
     }
 
     public class Selectable : MonoBehaviour {
