@@ -267,10 +267,12 @@ namespace UnityEngine.InputSystem {
             set { asset = value; if (isActiveAndEnabled) OnEnable(); }
         }
 
-        /// <summary>Enables this map's actions and disables the other maps'.</summary>
+        /// <summary>Disables the previous current map (of any asset, as Unity does) and this asset's other maps, then
+        /// enables this map's actions.</summary>
         public InputActionMap currentActionMap {
             get => current;
             set {
+                if (current != value) current?.Disable();
                 current = value;
                 foreach (var m in asset?.actionMaps ?? new InputActionMap[0]) if (m != value) m.Disable();
                 value?.Enable();
