@@ -32,13 +32,10 @@ public class LocalizationManager : MonoBehaviour
 
     private static IEnumerator Load(string newLanguage)
     {
-        var read = File.ReadAllTextAsync(Path.Combine(Application.streamingAssetsPath, "Languages", newLanguage + ".json"));
-        while (!read.IsCompleted)
-        {
-            yield return null;
-        }
-        texts = JsonSerializer.Deserialize<Dictionary<string, string>>(read.Result);
+        // Read at once: frames run by the host outpace the disk, so waiting on an async read could outlast any wait.
+        texts = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Languages", newLanguage + ".json")));
         language = newLanguage;
+        yield break;
     }
 
     /// <summary>
