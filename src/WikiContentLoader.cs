@@ -26,6 +26,8 @@ public class WikiContentLoader : SwipeScrollHorizontal
 
     private List<AsyncOperationHandle<GameObject>> entriesHandle;
     private List<WikiEntry>                        entries;
+    // The level index of each page: levels without wiki text have none, so pages and levels differ.
+    private List<int>                              pageLevels;
     private int                                    loadAmount;
 
     /// <summary>
@@ -78,6 +80,7 @@ public class WikiContentLoader : SwipeScrollHorizontal
     {
         ResetElements();
         entries = new List<WikiEntry>();
+        pageLevels = new List<int>();
         entriesHandle = new List<AsyncOperationHandle<GameObject>>();
         
         buttonRects = new [] { exitButtonRect };
@@ -135,7 +138,15 @@ public class WikiContentLoader : SwipeScrollHorizontal
             yield return StartCoroutine(LoadEntry(lastUnlockedLevel, i, level));
         }
 
-        SnapToElementInstant(lastUnlockedLevel);
+        SnapToLevel(lastUnlockedLevel);
+    }
+
+    /// <summary>
+    /// Snaps to the page of that level, or of the nearest level before it that has one.
+    /// </summary>
+    public void SnapToLevel(int levelIndex)
+    {
+        SnapToElementInstant(Mathf.Max(0, pageLevels.FindLastIndex(level => level <= levelIndex)));
     }
 
     /// <summary>
@@ -153,6 +164,7 @@ public class WikiContentLoader : SwipeScrollHorizontal
                 var wikiEntry = handle.Result.GetComponent<WikiEntry>();
                 wikiEntry.Initialize(index, level);
                 entries.Add(wikiEntry);
+                pageLevels.Add(index);
                 wikiEntry.gameObject.SetActive(true);
                 // Each entry takes the full pager size so it forms exactly one page.
                 wikiEntry.SetSize(rectTransform.sizeDelta);
@@ -188,10 +200,10 @@ public class WikiContentLoader : SwipeScrollHorizontal
         for (var i = 0; i < GameManager.Levels.Count && i < entries.Count; i++)
         {
             var wikiEntry = entries[i];
-            var levelSceneListItem = GameManager.instance.GetSceneListItems()[i];
+            var levelSceneListItem = GameManager.instance.GetSceneListItems()[pageLevels[i]];
             if (levelSceneListItem != null)
             {
-                wikiEntry.Initialize(i, levelSceneListItem);
+                wikiEntry.Initialize(pageLevels[i], levelSceneListItem);
             }
         }
     }

@@ -40,7 +40,7 @@ public class WikiPanel : FadePanel
     // Waits until every entry has loaded, then snaps to the requested page, overriding
     // Initialize's own snap.
     yield return StartCoroutine(wikiContent.Initialize());
-    wikiContent.SnapToElementInstant(index);
+    wikiContent.SnapToLevel(index);
     gameObject.SetActive(true);
     wikiContent.enabled = true;
     wikiContent.RefreshContent();
