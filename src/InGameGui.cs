@@ -278,6 +278,13 @@ public class InGameGui : MonoBehaviour, IMenuInput
 
     public void ShowLevelEndScreen(Action next)
     {
+        // SceneController.InHole asks for this screen before it passes the holing stroke to UpdateScore.
+        StartCoroutine(ShowLevelEndScreenNextFrame(next));
+    }
+
+    private IEnumerator ShowLevelEndScreenNextFrame(Action next)
+    {
+        yield return null;
         levelEndScreen.Show(strokes, next);
     }
 
