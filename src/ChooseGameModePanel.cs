@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.UI;
 using VeldeFen.GolfClubWasteland;
 
@@ -28,6 +29,10 @@ public class ChooseGameModePanel : MonoBehaviour
     public void Show()
     {
         gameObject.SetActive(true);
+        // A level's InputManager switches the maps of the first PlayerInput it finds, the menu's
+        // included; with the level gone, the menu's own UI map takes input again.
+        var playerInput = FindObjectOfType<PlayerInput>();
+        playerInput.currentActionMap = playerInput.actions.FindActionMap("UI");
         selected = 0;
         storyButton.Select();
         AnayliticManager.ReportScreenVisit("game_mode");
