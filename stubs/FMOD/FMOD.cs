@@ -1,5 +1,6 @@
-// Stand-in for FMOD Studio's runtime API (no audio device here): writes each start, stop, pause and resume to the console.
+// Stand-in for FMOD Studio's runtime API (no audio device here): writes each start, stop, pause and resume, and each change of volume or pitch, to the console.
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace FMOD {
@@ -13,7 +14,7 @@ namespace FMOD.Studio {
 
     /// <summary>A handle (the default one does nothing); plays from start until stopped, with no real durations.</summary>
     public struct EventInstance {
-        internal class State { public string path; public bool playing, paused, released; public float since, ms; }
+        internal class State { public string path; public bool playing, paused, released; public float since, ms, volume = 1, pitch = 1; }
 
         State s;
 
@@ -53,8 +54,8 @@ namespace FMOD.Studio {
         }
 
         public RESULT setTimelinePosition(int position) => Do(s => { s.ms = position; s.since = Time.unscaledTime; });
-        public RESULT setVolume(float volume) => Do(s => { });
-        public RESULT setPitch(float pitch) => Do(s => { });
+        public RESULT setVolume(float volume) => Do(s => { if (s.volume != volume) Log("volume " + (s.volume = volume).ToString("0.##", CultureInfo.InvariantCulture), s); });
+        public RESULT setPitch(float pitch) => Do(s => { if (s.pitch != pitch) Log("pitch " + (s.pitch = pitch).ToString("0.##", CultureInfo.InvariantCulture), s); });
         public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false) => Do(s => { });
         public RESULT set3DAttributes(FMOD.ATTRIBUTES_3D attributes) => Do(s => { });
     }
