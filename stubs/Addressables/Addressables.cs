@@ -55,13 +55,11 @@ namespace UnityEngine.AddressableAssets {
         public static void Release<TObject>(AsyncOperationHandle<TObject> handle) => handle.op?.Release(true);
     }
 
-    [Serializable]
     public class AssetReference {
         public AssetReference(string guid) { RuntimeKey = guid; }
 
         public object RuntimeKey { get; }
         public AsyncOperationHandle<GameObject> InstantiateAsync(Vector3 position, Quaternion rotation) => Addressables.Instantiate(RuntimeKey, position);
-        public AsyncOperationHandle<TObject> LoadAssetAsync<TObject>() => Addressables.LoadAssetAsync<TObject>(RuntimeKey);
     }
 }
 

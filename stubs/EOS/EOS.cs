@@ -49,13 +49,13 @@ namespace Epic.OnlineServices.Platform {
 }
 
 namespace Epic.OnlineServices.Auth {
-    public enum LoginCredentialType { Password, ExchangeCode, PersistentAuth, Developer }
-    [Flags] public enum AuthScopeFlags { NoFlags = 0, BasicProfile = 1 }
+    public enum LoginCredentialType { ExchangeCode }
+    [Flags] public enum AuthScopeFlags { BasicProfile = 1 }
     public class Credentials { public LoginCredentialType Type; public string Id, Token; }
     public class LoginOptions { public Credentials Credentials; public AuthScopeFlags ScopeFlags; }
     public class LoginCallbackInfo { public Result ResultCode; public EpicAccountId LocalUserId; public object ClientData; }
     public delegate void OnLoginCallback(LoginCallbackInfo data);
-    public class Token { public string AccessToken; public EpicAccountId AccountId; }
+    public class Token { public string AccessToken; }
     public class CopyUserAuthTokenOptions { }
 
     public class AuthInterface {
@@ -71,7 +71,7 @@ namespace Epic.OnlineServices.Auth {
         });
 
         public Result CopyUserAuthToken(CopyUserAuthTokenOptions options, EpicAccountId localUserId, ref Token outUserAuthToken) {
-            outUserAuthToken = localUserId == null ? null : new Token { AccessToken = "token-" + localUserId, AccountId = localUserId };
+            outUserAuthToken = localUserId == null ? null : new Token { AccessToken = "token-" + localUserId };
             return localUserId == null ? Result.NotFound : Result.Success;
         }
     }
@@ -80,13 +80,13 @@ namespace Epic.OnlineServices.Auth {
 namespace Epic.OnlineServices.Connect {
     public enum ExternalCredentialType { Epic }
     public class Credentials { public string Token; public ExternalCredentialType Type; }
-    public class UserLoginInfo { public string DisplayName; }
+    public class UserLoginInfo { }
     public class LoginOptions { public Credentials Credentials; public UserLoginInfo UserLoginInfo; }
     public class ContinuanceToken { internal string account; }
-    public class LoginCallbackInfo { public Result ResultCode; public ProductUserId LocalUserId; public ContinuanceToken ContinuanceToken; public object ClientData; }
+    public class LoginCallbackInfo { public Result ResultCode; public ProductUserId LocalUserId; public ContinuanceToken ContinuanceToken; }
     public delegate void OnLoginCallback(LoginCallbackInfo data);
     public class CreateUserOptions { public ContinuanceToken ContinuanceToken; }
-    public class CreateUserCallbackInfo { public Result ResultCode; public ProductUserId LocalUserId; public object ClientData; }
+    public class CreateUserCallbackInfo { public Result ResultCode; public ProductUserId LocalUserId; }
     public delegate void OnCreateUserCallback(CreateUserCallbackInfo data);
 
     public class ConnectInterface {
@@ -98,7 +98,7 @@ namespace Epic.OnlineServices.Connect {
         /// <summary>A known account signs in; one seen for the first time answers InvalidUser with a continuance token.</summary>
         public void Login(LoginOptions options, object clientData, OnLoginCallback completionDelegate) => platform.Queue(() => {
             var token = options.Credentials?.Token;
-            var info = new LoginCallbackInfo { ResultCode = string.IsNullOrEmpty(token) ? Result.InvalidAuth : Result.InvalidUser, ClientData = clientData };
+            var info = new LoginCallbackInfo { ResultCode = string.IsNullOrEmpty(token) ? Result.InvalidAuth : Result.InvalidUser };
             if (token != null && users.TryGetValue(token, out var user)) signedIn.Add(info.LocalUserId = user);
             info.ResultCode = info.LocalUserId != null ? Result.Success : info.ResultCode;
             if (info.ResultCode == Result.InvalidUser) info.ContinuanceToken = new ContinuanceToken { account = token };
@@ -108,7 +108,7 @@ namespace Epic.OnlineServices.Connect {
 
         public void CreateUser(CreateUserOptions options, object clientData, OnCreateUserCallback completionDelegate) => platform.Queue(() => {
             var account = options.ContinuanceToken?.account;
-            var info = new CreateUserCallbackInfo { ResultCode = account == null ? Result.InvalidParameters : Result.Success, ClientData = clientData };
+            var info = new CreateUserCallbackInfo { ResultCode = account == null ? Result.InvalidParameters : Result.Success };
             if (account != null) signedIn.Add(info.LocalUserId = users[account] = new ProductUserId { id = "puid-" + (users.Count + 1) });
             LoggingInterface.Log("Connect create user " + info.LocalUserId + ": " + info.ResultCode);
             completionDelegate(info);
@@ -118,7 +118,7 @@ namespace Epic.OnlineServices.Connect {
 
 namespace Epic.OnlineServices.Achievements {
     public class UnlockAchievementsOptions { public ProductUserId UserId; public string[] AchievementIds; }
-    public class OnUnlockAchievementsCompleteCallbackInfo { public Result ResultCode; public ProductUserId UserId; public uint AchievementsCount; public object ClientData; }
+    public class OnUnlockAchievementsCompleteCallbackInfo { public Result ResultCode; }
     public delegate void OnUnlockAchievementsCompleteCallback(OnUnlockAchievementsCompleteCallbackInfo data);
 
     public class AchievementsInterface {
@@ -136,27 +136,24 @@ namespace Epic.OnlineServices.Achievements {
             foreach (var id in ok ? ids : new string[0]) if (!unlocked.Contains((user, id))) unlocked.Add((user, id));
             var result = ok ? Result.Success : Result.InvalidUser;
             LoggingInterface.Log(ok ? "Unlocked " + string.Join(", ", ids) + " for " + user : "Unlock achievements: " + result);
-            completionDelegate(new OnUnlockAchievementsCompleteCallbackInfo { ResultCode = result, UserId = options.UserId, AchievementsCount = ok ? (uint)ids.Length : 0, ClientData = clientData });
+            completionDelegate(new OnUnlockAchievementsCompleteCallbackInfo { ResultCode = result });
         });
     }
 }
 
 namespace Epic.OnlineServices.Logging {
-    public enum LogCategory { Core, AllCategories = 0x7fffffff }
-    public enum LogLevel { Off = 0, Fatal = 100, Error = 200, Warning = 300, Info = 400, Verbose = 500, VeryVerbose = 600 }
-    public class LogMessage { public string Category, Message; public LogLevel Level; }
+    public enum LogCategory { AllCategories = 0x7fffffff }
+    public enum LogLevel { Verbose = 500 }
+    public class LogMessage { public string Message; }
     public delegate void LogMessageFunc(LogMessage message);
 
     public static class LoggingInterface {
-        static LogLevel level = LogLevel.Info;
         static LogMessageFunc callback;
 
-        public static Result SetLogLevel(LogCategory logCategory, LogLevel logLevel) { level = logLevel; return Result.Success; }
+        public static Result SetLogLevel(LogCategory logCategory, LogLevel logLevel) => Result.Success;
         public static Result SetCallback(LogMessageFunc callback) { LoggingInterface.callback = callback; return Result.Success; }
 
-        /// <summary>What the service did, as an Info line "[EOS] ...".</summary>
-        internal static void Log(string message) {
-            if (level >= LogLevel.Info) callback?.Invoke(new LogMessage { Category = "LogEOS", Message = "[EOS] " + message, Level = LogLevel.Info });
-        }
+        /// <summary>What the service did, as a line "[EOS] ...".</summary>
+        internal static void Log(string message) => callback?.Invoke(new LogMessage { Message = "[EOS] " + message });
     }
 }

@@ -5,12 +5,12 @@ using UnityEngine;
 
 namespace FMOD {
     public enum RESULT { OK, ERR_INVALID_HANDLE }
-    public struct ATTRIBUTES_3D { public Vector3 position; }
+    public struct ATTRIBUTES_3D { }
 }
 
 namespace FMOD.Studio {
     public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
-    public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED, STARTING, STOPPING }
+    public enum PLAYBACK_STATE { PLAYING, STOPPED }
 
     /// <summary>A handle (the default one does nothing); plays from start until stopped, with no real durations.</summary>
     public struct EventInstance {
@@ -56,7 +56,7 @@ namespace FMOD.Studio {
         public RESULT setTimelinePosition(int position) => Do(s => { s.ms = position; s.since = Time.unscaledTime; });
         public RESULT setVolume(float volume) => Do(s => { if (s.volume != volume) Log("volume " + (s.volume = volume).ToString("0.##", CultureInfo.InvariantCulture), s); });
         public RESULT setPitch(float pitch) => Do(s => { if (s.pitch != pitch) Log("pitch " + (s.pitch = pitch).ToString("0.##", CultureInfo.InvariantCulture), s); });
-        public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false) => Do(s => { });
+        public RESULT setParameterByName(string name, float value) => Do(s => { });
         public RESULT set3DAttributes(FMOD.ATTRIBUTES_3D attributes) => Do(s => { });
     }
 }
@@ -74,7 +74,7 @@ namespace FMODUnity {
     }
 
     public static class RuntimeUtils {
-        public static FMOD.ATTRIBUTES_3D To3DAttributes(Transform transform) => new FMOD.ATTRIBUTES_3D { position = transform.position };
+        public static FMOD.ATTRIBUTES_3D To3DAttributes(Transform transform) => default;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class EventRefAttribute : Attribute { }

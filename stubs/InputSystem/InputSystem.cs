@@ -6,7 +6,7 @@ using System.Linq;
 namespace UnityEngine.InputSystem {
     public enum InputDeviceChange { Added, Removed, Disconnected, Reconnected, Enabled, Disabled }
     public enum InputActionType { Value, Button, PassThrough }
-    public enum InputActionPhase { Disabled, Waiting, Started, Performed, Canceled }
+    public enum InputActionPhase { Started, Performed, Canceled }
 
     public static class InputSystem {
         static readonly List<InputDevice> list = new List<InputDevice>();
@@ -70,12 +70,12 @@ namespace UnityEngine.InputSystem {
         }
 
         /// <summary>Host: fires the enabled "map/action" of every active PlayerInput's asset as a device would
-        /// (control: the device given, else the keyboard or mouse).</summary>
-        public static void SendAction(string map, string action, InputActionPhase phase, object value = null, InputDevice device = null) {
+        /// (control: the keyboard, else the mouse).</summary>
+        public static void SendAction(string map, string action, InputActionPhase phase, object value = null) {
             var seen = new HashSet<InputAction>();
             foreach (var pi in Object.FindObjectsOfType<PlayerInput>()) {
                 var a = pi.isActiveAndEnabled ? pi.actions?.FindActionMap(map)?.FindAction(action) : null;
-                if (a != null && a.enabled && seen.Add(a)) a.Fire(phase, value, device ?? (InputDevice)keyboard ?? mouse);
+                if (a != null && a.enabled && seen.Add(a)) a.Fire(phase, value, (InputDevice)keyboard ?? mouse);
             }
         }
     }
@@ -227,7 +227,6 @@ namespace UnityEngine.InputSystem {
         public InputActionMap(string name = null) { this.name = name; }
 
         public string name { get; }
-        public IReadOnlyList<InputAction> actions => list;
         public InputAction FindAction(string actionNameOrId) => list.FirstOrDefault(a => a.name == actionNameOrId);
 
         public InputAction AddAction(string name, InputActionType type = InputActionType.Value, string binding = null) {
@@ -237,7 +236,6 @@ namespace UnityEngine.InputSystem {
 
         public void Enable() { foreach (var a in list) a.Enable(); }
         public void Disable() { foreach (var a in list) a.Disable(); }
-        public override string ToString() => name;
     }
 
     public class InputActionAsset : ScriptableObject {

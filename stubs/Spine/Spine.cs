@@ -8,11 +8,8 @@ namespace Spine {
         public float Duration { get; internal set; }
     }
 
-    public class EventData { public string Name { get; internal set; } }
-
     public class Event {
         internal float time;
-        public EventData Data { get; internal set; }
         public string String { get; set; }
     }
 
@@ -30,10 +27,8 @@ namespace Spine {
         public bool Loop { get; set; }
         public float TimeScale { get; set; } = 1;
 
-        public event AnimationState.TrackEntryDelegate Complete;
         public event AnimationState.TrackEntryEventDelegate Event;
 
-        internal void OnComplete() => Complete?.Invoke(this);
         internal void OnEvent(Event e) => Event?.Invoke(this, e);
     }
 
@@ -88,10 +83,7 @@ namespace Spine {
                         entry.OnEvent(e);
                         Event?.Invoke(entry, e);
                     }
-                    if (start + d > from && start + d <= to && GetCurrent(index) == entry) {
-                        entry.OnComplete();
-                        Complete?.Invoke(entry);
-                    }
+                    if (start + d > from && start + d <= to && GetCurrent(index) == entry) Complete?.Invoke(entry);
                     if (GetCurrent(index) != entry || d <= 0) break;
                 }
                 if (GetCurrent(index) == entry && entry.next != null && to >= entry.next.delay) tracks[index] = entry.next;
@@ -109,10 +101,10 @@ namespace Spine.Unity {
 
         public AnimationState AnimationState => state ??= new AnimationState(animations);
 
-        /// <summary>Host: placeholder skeleton data, an animation with its events (named "event", carrying the String value).</summary>
+        /// <summary>Host: placeholder skeleton data, an animation with its events (each carrying a String value).</summary>
         public SkeletonAnimation AddAnimation(string name, float duration, params (float time, string value)[] events) {
             var animation = animations[name] = new Animation { Name = name, Duration = duration };
-            foreach (var (time, value) in events) animation.events.Add(new Event { time = time, Data = new EventData { Name = "event" }, String = value });
+            foreach (var (time, value) in events) animation.events.Add(new Event { time = time, String = value });
             return this;
         }
 
@@ -121,6 +113,6 @@ namespace Spine.Unity {
 
     [System.AttributeUsage(System.AttributeTargets.Field)]
     public class SpineAnimationAttribute : System.Attribute {
-        public SpineAnimationAttribute(string startsWith = "", string dataField = "") { }
+        public SpineAnimationAttribute(string dataField) { }
     }
 }

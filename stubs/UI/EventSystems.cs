@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems (no renderer or pointer raycasts here): the current EventSystem and its selection.
+// Stand-in for UnityEngine.EventSystems (no renderer or pointer raycasts here): the current EventSystem.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems {
@@ -6,9 +6,7 @@ namespace UnityEngine.EventSystems {
         static readonly List<EventSystem> active = new List<EventSystem>();
         public static EventSystem current => active.Count > 0 ? active[active.Count - 1] : null;
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        public void SetSelectedGameObject(GameObject selected) { }
 
         protected virtual void OnEnable() => active.Add(this);
         protected virtual void OnDisable() => active.Remove(this);

@@ -20,19 +20,7 @@ namespace UnityEngine.UI {
     public class Selectable : MonoBehaviour {
         public bool interactable = true;
 
-        public virtual void Select() {
-            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
-        }
-
-        /// <summary>Interactable, active and enabled, and no parent CanvasGroup blocks it.</summary>
-        protected bool IsInteractable() {
-            if (!interactable || !enabled || !gameObject.activeInHierarchy) return false;
-            for (var t = transform; t != null; t = t.parent) {
-                var group = t.GetComponent<CanvasGroup>();
-                if (group != null && !group.interactable) return false;
-            }
-            return true;
-        }
+        public void Select() { }
     }
 
     public class Button : Selectable {
@@ -40,13 +28,12 @@ namespace UnityEngine.UI {
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
-        public virtual void OnPointerClick(PointerEventData eventData) {
-            if (IsInteractable()) onClick.Invoke();
+        public void OnPointerClick(PointerEventData eventData) {
+            if (interactable && isActiveAndEnabled) onClick.Invoke();
         }
     }
 
     public class Scrollbar : Selectable {
         public int numberOfSteps;
-        public float value;
     }
 }

@@ -10,13 +10,13 @@ namespace UnityEngine
     public static class Debug
     {
         public static bool isDebugBuild => false;
-        public static void Log(object message, Object context = null) => Console.Out.WriteLine(message);
-        public static void LogWarning(object message, Object context = null) => Console.Out.WriteLine("WARNING: " + message);
-        public static void LogError(object message, Object context = null) => Console.Out.WriteLine("ERROR: " + message);
-        public static void LogException(Exception e, Object context = null) => LogError(e.ToString().Replace(Environment.NewLine, " "));
+        public static void Log(object message) => Console.Out.WriteLine(message);
+        public static void LogWarning(object message) => Console.Out.WriteLine("WARNING: " + message);
+        public static void LogError(object message) => Console.Out.WriteLine("ERROR: " + message);
+        public static void LogException(Exception e) => LogError(e.ToString().Replace(Environment.NewLine, " "));
     }
 
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+    public enum ThreadPriority { BelowNormal = 1, High = 4 }
 
     public static class Application
     {
@@ -25,8 +25,6 @@ namespace UnityEngine
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static string persistentDataPath { get => data; set { data = value; PlayerPrefs.cache = null; } }
-        public static event Action quitting;
-        public static void Quit() { Debug.Log("Application.Quit"); quitting?.Invoke(); }
     }
 
     public static class Screen
@@ -60,43 +58,22 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        internal static Dictionary<string, object> cache;
+        internal static Dictionary<string, int> cache;
         static string File => Path.Combine(Application.persistentDataPath, "prefs.txt");
-        static CultureInfo Inv => CultureInfo.InvariantCulture;
 
-        static Dictionary<string, object> D
-        {
-            get
-            {
-                if (cache != null) return cache;
-                cache = new Dictionary<string, object>();
-                if (System.IO.File.Exists(File))
-                    foreach (var p in System.IO.File.ReadAllLines(File).Select(l => l.Split('\t')).Where(p => p.Length == 3))
-                    {
-                        var v = Uri.UnescapeDataString(p[2]);
-                        cache[Uri.UnescapeDataString(p[0])] = p[1] == "i" ? int.Parse(v, Inv) : p[1] == "f" ? float.Parse(v, Inv) : v;
-                    }
-                return cache;
-            }
-        }
+        static Dictionary<string, int> D => cache ??= System.IO.File.Exists(File)
+            ? System.IO.File.ReadAllLines(File).Select(l => l.Split('\t')).ToDictionary(p => Uri.UnescapeDataString(p[0]), p => int.Parse(p[^1], CultureInfo.InvariantCulture))
+            : new Dictionary<string, int>();
 
-        static T Get<T>(string key, T def) => D.TryGetValue(key, out var o) && o is T t ? t : def;
-        static void Set(string key, object value) { D[key] = value; Save(); }
-        public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
-        public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
-        public static void SetString(string key, string value) => Set(key, value ?? "");
+        public static int GetInt(string key, int defaultValue = 0) => D.TryGetValue(key, out var v) ? v : defaultValue;
+        public static void SetInt(string key, int value) { D[key] = value; Save(); }
         public static bool HasKey(string key) => D.ContainsKey(key);
         public static void DeleteKey(string key) { D.Remove(key); Save(); }
-        public static void DeleteAll() { D.Clear(); Save(); }
 
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            System.IO.File.WriteAllLines(File, D.Select(kv => Uri.EscapeDataString(kv.Key) + "\t" + (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t"
-                + Uri.EscapeDataString(Convert.ToString(kv.Value, Inv))));
+            System.IO.File.WriteAllLines(File, D.Select(kv => Uri.EscapeDataString(kv.Key) + "\t" + kv.Value.ToString(CultureInfo.InvariantCulture)));
         }
     }
 

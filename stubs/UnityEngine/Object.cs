@@ -15,12 +15,11 @@ namespace UnityEngine
         static bool Null(Object o) => (object)o == null || o.m_Dead;
         public static bool operator ==(Object a, Object b) => Null(a) ? Null(b) : !Null(b) && ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !Null(o);
         public override bool Equals(object o) => ReferenceEquals(this, o) || (o == null && m_Dead);
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        public static void Destroy(Object o, float t = 0) => EngineHost.Destroy(o, t);
+        public static void Destroy(Object o) => EngineHost.Destroy(o);
         public static void DestroyImmediate(Object o) => EngineHost.DestroyNow(o);
         public static void DontDestroyOnLoad(Object o)
         {
@@ -44,18 +43,14 @@ namespace UnityEngine
         bool active = true;
         public string tag = "Untagged";
 
-        public GameObject(string name = "New Game Object", params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             sd = EngineHost.building ?? SceneManager.Active;
             EngineHost.objects.Add(this);
-            tr = components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
-            tr.m_GO = this;
-            comps.Add(tr);
-            foreach (var c in components) if (c != typeof(RectTransform) && c != typeof(Transform)) AddComponent(c);
+            comps.Add(tr = new Transform { m_GO = this });
         }
 
-        public GameObject gameObject => this;
         public Transform transform => tr;
         public Scene scene => new Scene(Root.sd);
         internal GameObject Root => tr.parent == null ? this : tr.parent.gameObject.Root;
@@ -84,7 +79,7 @@ namespace UnityEngine
                 return r;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { rc.m_Type0, rc.m_Type1 }) if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.m_GO = this;
             comps.Add(c);
@@ -110,11 +105,11 @@ namespace UnityEngine
             foreach (var k in tr.kids) k.gameObject.Collect(list, inactive);
         }
 
-        public void SendMessage(string method, object value = null)
+        public void SendMessage(string method)
         {
             bool any = false;
             foreach (var b in comps.OfType<MonoBehaviour>().ToArray())
-                if (!b.m_Dead && EngineHost.Method(b.GetType(), method) != null) { any = true; EngineHost.Call(b, method, value); }
+                if (!b.m_Dead && EngineHost.Method(b.GetType(), method) != null) { any = true; EngineHost.Call(b, method); }
             if (!any) Debug.LogError("SendMessage " + method + " has no receiver!");
         }
     }
@@ -128,11 +123,9 @@ namespace UnityEngine
         public override string name { get => m_GO.name; set => m_GO.name = value; }
         public bool CompareTag(string t) => m_GO.CompareTag(t);
         public T GetComponent<T>() => m_GO.GetComponent<T>();
-        public Component GetComponent(Type t) => m_GO.GetComponent(t);
         public bool TryGetComponent<T>(out T c) => m_GO.TryGetComponent(out c);
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GO.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GO.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string method, object value = null) => m_GO.SendMessage(method, value);
+        public void SendMessage(string method) => m_GO.SendMessage(method);
     }
 
     public class Transform : Component
@@ -140,13 +133,10 @@ namespace UnityEngine
         internal Vector3 local;
         internal Transform par;
         internal List<Transform> kids = new List<Transform>();
-        public Vector3 localPosition { get => local; set => local = value; }
         public Vector3 position { get => par == null ? local : par.position + local; set => local = par == null ? value : value - par.position; }
         public Transform parent { get => par; set => SetParent(value); }
-        public int childCount => kids.Count;
-        public Transform GetChild(int i) => kids[i];
 
-        public void SetParent(Transform p, bool worldPositionStays = true)
+        public void SetParent(Transform p)
         {
             if (p == par) return;
             bool was = m_GO.activeInHierarchy;
@@ -155,7 +145,7 @@ namespace UnityEngine
             par?.kids.Remove(this);
             par = p;
             p?.kids.Add(this);
-            if (worldPositionStays) position = world;
+            position = world;
             EngineHost.ActiveChanged(m_GO, was);
         }
 
@@ -196,8 +186,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine c) => EngineHost.StopRoutine(c);
         public void StopAllCoroutines() => EngineHost.StopRoutines(this);
         public void Invoke(string method, float time) => EngineHost.timers.Add(new EngineHost.Timer { o = this, method = method, due = Time.time + time });
-        public void CancelInvoke() => EngineHost.timers.RemoveAll(t => t.o == (object)this && t.method != null);
-        public void CancelInvoke(string method) => EngineHost.timers.RemoveAll(t => t.o == (object)this && t.method == method);
     }
 
     public class ScriptableObject : Object
@@ -215,27 +203,23 @@ namespace UnityEngine
 
     public class Sprite : Object { }
     public class Renderer : Component { public bool enabled = true; }
-    public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
-    public class CanvasGroup : Behaviour { public float alpha = 1; public bool interactable = true, blocksRaycasts = true; }
+    public class SpriteRenderer : Renderer { }
+    public class CanvasGroup : Behaviour { public float alpha = 1; public bool blocksRaycasts = true; }
     public class AudioSource : Behaviour
     {
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines = 3, int maxLines = 3) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1;
-        public RequireComponent(Type t0, Type t1 = null) { m_Type0 = t0; m_Type1 = t1; }
+        public Type m_Type0;
+        public RequireComponent(Type t0) { m_Type0 = t0; }
     }
 }

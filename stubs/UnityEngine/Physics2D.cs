@@ -4,25 +4,18 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-    public enum ForceMode2D { Force, Impulse }
-
     public class Rigidbody2D : Component
     {
-        internal Vector2 v, force;
+        internal Vector2 v;
         internal float still;
         internal bool asleep;
-        public float angularVelocity, gravityScale = 1, drag, mass = 1;
+        public float angularVelocity;
         public bool simulated = true;
-        public RigidbodyType2D bodyType;
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public Vector2 velocity { get => v; set { v = value; WakeUp(); } }
-        public Vector2 position { get => transform.position; set { Move(value - position); WakeUp(); } }
-        public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force) { if (mode == ForceMode2D.Impulse) v += f / mass; else force += f; WakeUp(); }
         public void Sleep() { asleep = true; v = Vector2.zero; }
         public bool IsSleeping() => asleep;
         public void WakeUp() { asleep = false; still = 0; }
-        internal bool Moving => bodyType == RigidbodyType2D.Dynamic && simulated && !asleep && !m_Dead && m_GO.activeInHierarchy;
+        internal bool Moving => simulated && !asleep && !m_Dead && m_GO.activeInHierarchy;
         internal void Move(Vector2 d) => transform.position += (Vector3)d;
     }
 
@@ -61,11 +54,8 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        public Collider2D collider, otherCollider;
-        public Rigidbody2D rigidbody;
-        public Vector2 relativeVelocity;
+        public Collider2D collider;
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 
     public static class Physics2D
@@ -115,8 +105,7 @@ namespace UnityEngine
         {
             foreach (var b in EngineHost.comps.OfType<Rigidbody2D>().Where(b => b.Moving).ToArray())
             {
-                b.v = (b.v + (new Vector2(0, -9.81f * b.gravityScale) + b.force / b.mass) * h) / (1 + b.drag * h);
-                b.force = Vector2.zero;
+                b.v += new Vector2(0, -9.81f) * h;
                 b.Move(b.v * h);
             }
             var cols = EngineHost.comps.OfType<Collider2D>().Where(c => c.isActiveAndEnabled).ToArray();
@@ -133,12 +122,11 @@ namespace UnityEngine
                     float d = Depth(a, b, out var n);
                     if (d <= (trig ? 0 : -Skin)) continue;
                     now[(a, b)] = trig;
-                    Vector2 va = ra?.v ?? Vector2.zero, vb = rb?.v ?? Vector2.zero;
                     if (!trig && d > 0) Resolve(ra, rb, n, d);
                     if (contacts.ContainsKey((a, b))) continue;
                     if (trig) { sends.Add((a.gameObject, "OnTriggerEnter2D", b)); sends.Add((b.gameObject, "OnTriggerEnter2D", a)); continue; }
-                    sends.Add((a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a, rigidbody = rb, relativeVelocity = va - vb }));
-                    sends.Add((b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b, rigidbody = ra, relativeVelocity = vb - va }));
+                    sends.Add((a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b }));
+                    sends.Add((b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a }));
                 }
             foreach (var p in contacts.Where(p => !now.ContainsKey(p.Key)))
             {

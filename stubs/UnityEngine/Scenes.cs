@@ -9,9 +9,7 @@ namespace UnityEngine.SceneManagement
 
     internal class SceneData
     {
-        static int next;
         public readonly string name;
-        public readonly int handle = ++next;
         public bool loaded;
         public SceneData(string name) { this.name = name; }
     }
@@ -21,14 +19,13 @@ namespace UnityEngine.SceneManagement
         internal readonly SceneData d;
         internal Scene(SceneData d) { this.d = d; }
         public string name => d?.name;
-        public int handle => d?.handle ?? 0;
         public bool isLoaded => d?.loaded ?? false;
         public bool IsValid() => d != null;
         public GameObject[] GetRootGameObjects() { var s = d; return EngineHost.objects.Where(g => g.transform.parent == null && g.sd == s).ToArray(); }
         public static bool operator ==(Scene a, Scene b) => a.d == b.d;
         public static bool operator !=(Scene a, Scene b) => a.d != b.d;
         public override bool Equals(object o) => o is Scene s && s.d == d;
-        public override int GetHashCode() => handle;
+        public override int GetHashCode() => d?.GetHashCode() ?? 0;
     }
 
     public static class SceneManager
@@ -41,7 +38,6 @@ namespace UnityEngine.SceneManagement
         static SceneData active;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
 
         internal static SceneData Active
         {
@@ -55,7 +51,6 @@ namespace UnityEngine.SceneManagement
 
         public static int sceneCount => loaded.Count;
         public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
-        public static Scene GetActiveScene() => new Scene(Active);
         public static bool SetActiveScene(Scene s) { if (!s.isLoaded || s.d == ddol) return false; active = s.d; return true; }
         public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name));
 
@@ -71,7 +66,6 @@ namespace UnityEngine.SceneManagement
             return Queue(new SceneOp { name = name, mode = mode });
         }
 
-        public static AsyncOperation UnloadSceneAsync(string name) => UnloadSceneAsync(GetSceneByName(name));
         public static AsyncOperation UnloadSceneAsync(Scene s) => s.isLoaded && s.d != ddol ? Queue(new SceneOp { unload = s.d }) : null;
 
         static AsyncOperation Queue(SceneOp op)
@@ -122,7 +116,6 @@ namespace UnityEngine.SceneManagement
             loaded.Remove(sd);
             sd.loaded = false;
             if (active == sd) active = loaded.FirstOrDefault();
-            sceneUnloaded?.Invoke(new Scene(sd));
         }
 
         internal static void Clear()

@@ -2,7 +2,7 @@
 using System;
 
 namespace UnityEngine.Video {
-    public enum VideoSource { VideoClip, Url }
+    public enum VideoSource { VideoClip }
 
     public class VideoClip : Object {
         /// <summary>Host: a placeholder clip.</summary>
