@@ -3,8 +3,5 @@
 /// </summary>
 public enum AthmosSoundType
 {
-    None,
-    Wind,
-    City,
-    Indoor
+    None
 }

@@ -48,7 +48,7 @@ public class CameraController : MonoBehaviour, ICameraInput
 
     private void LateUpdate()
     {
-        if (level == null && !FindLevel())
+        if (level == null)
         {
             return;
         }
@@ -82,16 +82,6 @@ public class CameraController : MonoBehaviour, ICameraInput
         }
     }
 
-    /// <summary>
-    /// Takes the newest level: a SceneController other than the current one, if there is one.
-    /// </summary>
-    private bool FindLevel()
-    {
-        level = Array.Find(FindObjectsOfType<SceneController>(), l => l != level) ?? level;
-        ball = level != null ? level.GetBallTesting() : null;
-        return level != null;
-    }
-
     #region Level flow
 
     /// <summary>
@@ -99,14 +89,13 @@ public class CameraController : MonoBehaviour, ICameraInput
     /// </summary>
     public void InitializeStartingPositions(Vector3 hole)
     {
-        FindLevel();
-        ResetCameraState();
-        SetPosition(hole);
+        InitializeStartingPositionsAlreadyFinished(hole);
     }
 
     public void InitializeStartingPositionsAlreadyFinished(Vector3 start)
     {
-        FindLevel();
+        level = FindObjectOfType<SceneController>();
+        ball = level.GetBallTesting();
         ResetCameraState();
         SetPosition(start);
     }

@@ -15,12 +15,12 @@ public class ChooseGameModePanel : MonoBehaviour
     [SerializeField] private Button challengeButton;
     [SerializeField] private Button ironButton;
 
+    private Button[] buttons;
     private int selected;
-
-    private Button[] Buttons => new[] { storyButton, challengeButton, ironButton };
 
     void Awake()
     {
+        buttons = new[] { storyButton, challengeButton, ironButton };
         storyButton.onClick.AddListener(() => Choose(false, false));
         challengeButton.onClick.AddListener(() => Choose(true, false));
         ironButton.onClick.AddListener(() => Choose(true, true));
@@ -47,13 +47,13 @@ public class ChooseGameModePanel : MonoBehaviour
         if (direction.y != 0)
         {
             selected = Mathf.Clamp(selected - (int)Mathf.Sign(direction.y), 0, 2);
-            Buttons[selected].Select();
+            buttons[selected].Select();
         }
     }
 
     public void Confirm()
     {
-        Buttons[selected].onClick.Invoke();
+        buttons[selected].onClick.Invoke();
     }
 
     private void Choose(bool smartBalls, bool ironMode)

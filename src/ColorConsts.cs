@@ -3,14 +3,12 @@ using UnityEngine;
 public static class ColorConsts
 {
     /// <summary>
-    /// Text colour over a level's menu background: light text or dark text.
+    /// Text colour over a level's menu background.
     /// </summary>
     public enum MenuColor
     {
-        light,
-        dark
+        light
     }
 
     public static readonly Color darkWhite = new Color(0.9f, 0.9f, 0.88f, 1f);
-    public static readonly Color darkGrey = new Color(0.15f, 0.15f, 0.15f, 1f);
 }

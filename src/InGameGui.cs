@@ -37,14 +37,12 @@ public class InGameGui : MonoBehaviour, IMenuInput
 
     private Button[] pauseButtons;
     private int selected;
-    private bool isInMenu;
-    private bool pauseEnabled;
     private bool wikiShown;
     private int strokes;
     private Coroutine notification;
 
-    public bool IsInMenu => isInMenu;
-    public bool IsPauseAvailable => pauseEnabled;
+    public bool IsInMenu => pauseMenu.activeSelf;
+    public bool IsPauseAvailable { get; private set; }
 
     void Awake()
     {
@@ -69,7 +67,6 @@ public class InGameGui : MonoBehaviour, IMenuInput
 
     public void ShowMenu()
     {
-        isInMenu = true;
         pauseMenu.SetActive(true);
         SelectPauseButton(0);
         MenuSwitch?.Invoke(true);
@@ -77,7 +74,6 @@ public class InGameGui : MonoBehaviour, IMenuInput
 
     private void HideMenu()
     {
-        isInMenu = false;
         pauseMenu.SetActive(false);
         MenuSwitch?.Invoke(false);
     }
@@ -123,7 +119,7 @@ public class InGameGui : MonoBehaviour, IMenuInput
         {
             wikiPanel.Close();
         }
-        else if (isInMenu)
+        else if (IsInMenu)
         {
             pauseButtons[selected].onClick.Invoke();
         }
@@ -143,7 +139,7 @@ public class InGameGui : MonoBehaviour, IMenuInput
         {
             wikiPanel.Select(direction);
         }
-        else if (isInMenu)
+        else if (IsInMenu)
         {
             if (direction.y != 0)
             {
@@ -182,7 +178,7 @@ public class InGameGui : MonoBehaviour, IMenuInput
             wikiPanel.Select(new Vector2(direction, 0));
             wikiPanel.SelectCancel();
         }
-        else if (isInMenu)
+        else if (IsInMenu)
         {
             Restart(true);
         }
@@ -194,7 +190,7 @@ public class InGameGui : MonoBehaviour, IMenuInput
         {
             wikiPanel.Close();
         }
-        else if (isInMenu)
+        else if (IsInMenu)
         {
             HideMenu();
         }
@@ -202,12 +198,12 @@ public class InGameGui : MonoBehaviour, IMenuInput
 
     public void DisablePause()
     {
-        pauseEnabled = false;
+        IsPauseAvailable = false;
     }
 
     public void EnablePause()
     {
-        pauseEnabled = true;
+        IsPauseAvailable = true;
     }
 
     public void UpdateScore(int strokes)
@@ -288,9 +284,13 @@ public class InGameGui : MonoBehaviour, IMenuInput
         levelEndScreen.Show(strokes, next);
     }
 
+    /// <summary>
+    /// Every caller asks for the level's own title, light text and the splash shown, which is all
+    /// the splash does.
+    /// </summary>
     public void SetUpStorySplash(bool instant, int levelIndex, string title, ColorConsts.MenuColor color, bool show)
     {
-        storySplash.SetUp(instant, levelIndex, title, color, show);
+        storySplash.SetUp(instant, levelIndex);
     }
 
     /// <summary>

@@ -56,17 +56,6 @@ public class LevelEndScreen : MonoBehaviour
 
     public void Confirm()
     {
-        if (selected == 0)
-        {
-            endOfHolePanel.OnPrev();
-        }
-        else if (selected == 1)
-        {
-            endOfHolePanel.OnReplay();
-        }
-        else
-        {
-            endOfHolePanel.OnNext();
-        }
+        buttons[selected].onClick.Invoke();
     }
 }

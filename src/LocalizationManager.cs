@@ -27,15 +27,15 @@ public class LocalizationManager : MonoBehaviour
     /// </summary>
     public static IEnumerator PreloadLanguageAssets()
     {
-        return Load(language);
+        Load(language);
+        yield break;
     }
 
-    private static IEnumerator Load(string newLanguage)
+    private static void Load(string newLanguage)
     {
         // Read at once: frames run by the host outpace the disk, so waiting on an async read could outlast any wait.
         texts = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "Languages", newLanguage + ".json")));
         language = newLanguage;
-        yield break;
     }
 
     /// <summary>
@@ -48,12 +48,7 @@ public class LocalizationManager : MonoBehaviour
 
     public void ChangeLanguage(string newLanguage)
     {
-        StartCoroutine(ChangeLanguageRoutine(newLanguage));
-    }
-
-    private IEnumerator ChangeLanguageRoutine(string newLanguage)
-    {
-        yield return Load(newLanguage);
+        Load(newLanguage);
         onLanguageChange?.Invoke();
     }
 }

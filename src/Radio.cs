@@ -30,10 +30,6 @@ public class Radio : MonoBehaviour
 
     public void SignalLost()
     {
-        if (ConnectionLost)
-        {
-            return;
-        }
         ConnectionLost = true;
         station.setPaused(true);
         noise = RuntimeManager.CreateInstance(STATIC);

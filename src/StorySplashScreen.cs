@@ -13,16 +13,16 @@ public class StorySplashScreen : MonoBehaviour
     [SerializeField] private Text title;
 
     /// <summary>
-    /// title null shows the level's localized name, or "story_end" past the last playable level.
-    /// instant places the splash at once; otherwise it waits off screen for Move.
+    /// Shows the level's localized name, or "story_end" past the last playable level, in light
+    /// text. instant places the splash at once; otherwise it waits off screen for Move.
     /// </summary>
-    public void SetUp(bool instant, int levelIndex, string text, ColorConsts.MenuColor color, bool show)
+    public void SetUp(bool instant, int levelIndex)
     {
         var key = levelIndex <= GameManager.instance.GetLastPlayableLevelIndex() ? GameManager.Levels[levelIndex].FileName : "story_end";
-        title.text = text ?? LocalizationManager.instance.GetLocalizedValue(key);
-        title.color = color == ColorConsts.MenuColor.light ? ColorConsts.darkWhite : ColorConsts.darkGrey;
+        title.text = LocalizationManager.instance.GetLocalizedValue(key);
+        title.color = ColorConsts.darkWhite;
         Move(instant ? 0 : 1);
-        Show(show);
+        Show(true);
     }
 
     public void Show(bool show)

@@ -26,21 +26,12 @@ public abstract class SwipeScrollHorizontal : MonoBehaviour
     protected bool ForceScrollBlocked { get; set; }
 
     /// <summary>
-    /// True: a page is the pager's width; false: the first element's width.
+    /// Whether pages fill the pager and snaps settle on one page; this pager lays out only such
+    /// pages.
     /// </summary>
-    protected virtual bool IsFullscreenAndSnap()
-    {
-        return false;
-    }
+    protected abstract bool IsFullscreenAndSnap();
 
-    private float PageWidth()
-    {
-        if (IsFullscreenAndSnap() || elements.Count == 0)
-        {
-            return rectTransform.sizeDelta.x;
-        }
-        return ((RectTransform)elements[0].transform).sizeDelta.x;
-    }
+    private float PageWidth => rectTransform.sizeDelta.x;
 
     protected void ResetElements()
     {
@@ -67,24 +58,22 @@ public abstract class SwipeScrollHorizontal : MonoBehaviour
     /// </summary>
     private void Layout()
     {
-        var width = PageWidth();
         var shown = CalculateNearestToMiddle();
         for (var i = 0; i < elements.Count; i++)
         {
-            ((RectTransform)elements[i].transform).anchoredPosition = new Vector2(i * width - scroll, 0);
+            ((RectTransform)elements[i].transform).anchoredPosition = new Vector2(i * PageWidth - scroll, 0);
             elements[i].gameObject.SetActive(i == shown);
         }
     }
 
     protected int CalculateNearestToMiddle()
     {
-        var width = PageWidth();
-        return width <= 0 ? 0 : Mathf.Clamp(Mathf.RoundToInt(scroll / width), 0, Mathf.Max(0, elements.Count - 1));
+        return Mathf.Clamp(Mathf.RoundToInt(scroll / PageWidth), 0, Mathf.Max(0, elements.Count - 1));
     }
 
     public void SnapToElementInstant(int index)
     {
-        scroll = Mathf.Clamp(index, 0, Mathf.Max(0, elements.Count - 1)) * PageWidth();
+        scroll = Mathf.Clamp(index, 0, Mathf.Max(0, elements.Count - 1)) * PageWidth;
         Layout();
         SnapIsDone?.Invoke();
     }

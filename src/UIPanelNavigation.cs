@@ -8,9 +8,6 @@ public class UIPanelNavigation : MonoBehaviour
     /// </summary>
     public void ForceFocus(GameObject target)
     {
-        if (EventSystem.current != null)
-        {
-            EventSystem.current.SetSelectedGameObject(target);
-        }
+        EventSystem.current.SetSelectedGameObject(target);
     }
 }

@@ -21,7 +21,6 @@ namespace VeldeFen.GolfClubWasteland {
         /// </summary>
         [SerializeField] private List<string> sharedAssetKeys = new List<string>();
 
-        private List<SceneListItem> levels;
         private List<AsyncOperationHandle<UnityEngine.Object>> sharedAssets;
         private int currentLevelIndex = -1;
         private string loadedLevel;
@@ -42,7 +41,7 @@ namespace VeldeFen.GolfClubWasteland {
         }
 
         public List<SceneListItem> GetSceneListItems() {
-            return levels ??= sceneListItems.Where(s => s.IncludeScene).ToList();
+            return sceneListItems.Where(s => s.IncludeScene).ToList();
         }
 
         public SceneListItem GetCurrentLevel() {
@@ -93,7 +92,7 @@ namespace VeldeFen.GolfClubWasteland {
         public void TryToWriteScore(int strokes, bool overwrite) {
             var fileName = GetCurrentLevel().FileName;
             var best = GetBestLevelScore(fileName);
-            if (strokes > 0 && (overwrite || best == 0 || strokes < best)) {
+            if (overwrite || best == 0 || strokes < best) {
                 GamePrefManager.SetSceneScore(fileName, strokes);
             }
             AchievementManager.instance.TryTriggerInHoleAchievements();
@@ -128,7 +127,7 @@ namespace VeldeFen.GolfClubWasteland {
         /// Unloads the open level scene if it is still loaded.
         /// </summary>
         public static IEnumerator UnloadCurrentSceneAsync() {
-            if (instance == null || instance.loadedLevel == null) {
+            if (instance.loadedLevel == null) {
                 yield break;
             }
             var scene = SceneManager.GetSceneByName(instance.loadedLevel);

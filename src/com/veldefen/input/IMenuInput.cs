@@ -8,12 +8,19 @@ namespace com.veldefen.input
     public interface IMenuInput
     {
         void Confirm();
+
         void Select(Vector2 direction);
+
         void SelectCancel();
+
         void SecondarySelect(int direction);
+
         void Cancel();
+
         bool IsInMenu { get; }
+
         bool IsPauseAvailable { get; }
+
         void ShowMenu();
     }
 }

@@ -1,7 +1,7 @@
 namespace com.veldefen.input
 {
     /// <summary>
-    /// What InputManager offers the game: gameplay input on and off, and shots on and off.
+    /// What InputManager offers the game: gameplay input on and off, shots, and the HUD's input.
     /// </summary>
     public interface InputInterface
     {

@@ -8,14 +8,13 @@ namespace VeldeFen.GolfClubWasteland.Gameplay.IndividualElementsControllers.Scen
     public class CinematicPlayer : MonoBehaviour {
         [SerializeField] private VideoPlayerUtility videoPlayer;
         [SerializeField] private string videoName;
-        [SerializeField] private string format = "mp4";
 
         private Action onDone;
 
         public void Play(Action onDone) {
             this.onDone = onDone;
             videoPlayer.OnEndVideo += VideoEnded;
-            videoPlayer.Play(videoName, format);
+            videoPlayer.Play(videoName, "mp4");
         }
 
         private void VideoEnded() {
