@@ -22,7 +22,7 @@ public class WikiPanel : FadePanel
   }
 
   /// <summary>
-  /// index is the page to open on.
+  /// index is the level whose page to open on.
   /// </summary>
   public void ShowWIki(int index)
   {
@@ -37,7 +37,7 @@ public class WikiPanel : FadePanel
   private IEnumerator InitWiki(int index)
   {
     AnayliticManager.ReportScreenVisit("wiki_panel");
-    // Waits until every entry has loaded, then snaps to the requested page, overriding
+    // Waits until every entry has loaded, then snaps to that level's page, overriding
     // Initialize's own snap.
     yield return StartCoroutine(wikiContent.Initialize());
     wikiContent.SnapToLevel(index);
