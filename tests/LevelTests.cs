@@ -1,3 +1,4 @@
+using Epic.OnlineServices.Achievements;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -21,14 +22,19 @@ public class LevelTests
     static void Replay(Game game) => game.Run("action Gameplay/Pause performed true", "action UI/SecondarySelect performed 1", "wait 2");
     static string Animation => Game.Find<ZuckoController>().GetComponent<SkeletonAnimation>().AnimationState.GetCurrent(0).Animation.Name;
 
-    [Fact] // Job 9: a story hole in one is logged, saved and rewarded, then the exit walk leads to Level_02.
+    [Fact] // Job 9: a story hole in one is logged, saved and rewarded, then the exit walk leads to Level_02. Started
+    // without an exchange code, the sign-in fails and nothing reaches Epic, yet the hole finishes.
     public void StoryHoleIsSavedAndTheGolferWalksOnToTheNextLevel()
     {
         using var game = At(0);
+        var sent = AchievementsInterface.Unlocked.Count;
         game.Shoot(135, 135, 4);
+        Assert.Contains("Login returned InvalidAuth", game.Log.ToString());
         Assert.Contains("level_end First Tee strokes=1", game.Log.ToString());
         Assert.Equal(1, GamePrefManager.GetSceneScore("Level_01"));
         Assert.True(Has(A.FirstHole) && Has(A.FirstPar) && !Has(A.Story));
+        Assert.Equal(1, GamePrefManager.GetAchievementID(nameof(A.FirstPar), 0));
+        Assert.Equal(sent, AchievementsInterface.Unlocked.Count);
         Assert.Contains("New wiki entry unlocked!", game.Screen);
         game.Run("wait 12");
         Assert.Equal(1, GameManager.instance.GetCurrentLevelIndex());

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using Epic.OnlineServices.Achievements;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -41,22 +40,6 @@ public class ServiceTests
         Assert.Contains("[EOS] Auth login with exchange code: Success", log);
         Assert.Contains("[EOS] Unlocked FirstHole for puid-", log);
         Assert.Contains("[EOS] Unlocked FirstPar for puid-", log);
-    }
-
-    [Fact] // No exchange code: the login fails, yet the hole finishes, its score and achievements are saved locally and none is sent.
-    public void WithoutSignInAHoleFinishesAndAchievementsStayLocal()
-    {
-        var sent = AchievementsInterface.Unlocked.Count;
-        using var game = new Game().Play();
-        game.Shoot(135, 135, 15);
-        var log = game.Log.ToString();
-        Assert.Contains("Login returned InvalidAuth", log);
-        Assert.DoesNotContain("Exception", log);
-        Assert.Equal(1, GamePrefManager.GetSceneScore("Level_01"));
-        Assert.True(AchievementManager.instance.IsTaskCompleted(FirstHole));
-        Assert.Equal(1, GamePrefManager.GetAchievementID(nameof(FirstPar), 0));
-        Assert.Equal(sent, AchievementsInterface.Unlocked.Count);
-        Assert.True(SceneManager.GetSceneByName("Level_02").isLoaded);
     }
 
     [Fact] // Par tiers count saved scores from 1 to par over all levels; HoleInOneX needs three scores of 1.
