@@ -113,19 +113,6 @@ public class InputTests
         Assert.True(Ball.x > -5);
     }
 
-    /// Rule: the challenge level end screen switches to the UI map; Next and the next level's start switch back to Gameplay.
-    [Fact]
-    public void LevelEndAndStorySplashSwitchTheActionMap()
-    {
-        using var game = new Game().Play(1);
-        game.Shoot(135, 135, 6);
-        Assert.Contains("HOLE FINISHED", game.Screen);
-        Assert.Equal("UI", Game.Find<PlayerInput>().currentActionMap.name);
-        game.Run("action UI/Confirm performed true", "wait 20");
-        Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Level_02").isLoaded);
-        Assert.Equal("Gameplay", Game.Find<PlayerInput>().currentActionMap.name);
-    }
-
     /// Rule: leaving the last level for the mode choice gives the menu its UI map back, so a mode can be chosen again.
     [Fact]
     public void BackAtTheModeChoiceTheMenuTakesInputAgain()

@@ -1,6 +1,7 @@
 using Epic.OnlineServices.Achievements;
 using Spine.Unity;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using VeldeFen.GolfClubWasteland;
 using Xunit;
@@ -41,29 +42,18 @@ public class LevelTests
         Assert.True(Loaded("Level_02") && !Loaded("Level_01"));
     }
 
-    [Fact] // Job 9: holing the last story level gives Story, plays the ending and goes back to the mode choice.
-    public void LastStoryLevelGivesStoryAndPlaysTheEnding()
-    {
-        using var game = At(4);
-        game.Shoot(130, 160, 10);
-        Assert.True(Has(A.Story));
-        Assert.Contains("[Video] play ending", game.Log.ToString());
-        Assert.Contains("The End", game.Screen);
-        game.Run("wait 4");
-        Assert.False(Loaded("Level_05"));
-        Assert.Contains("STORY", game.Screen);
-    }
-
-    [Fact] // Job 10: a challenge hole shows the end screen with strokes over par; Next goes on to Level_02.
+    [Fact] // Job 10: a challenge hole shows the end screen (UI map) with strokes over par; Next goes on to Level_02 (Gameplay map).
     public void ChallengeHoleShowsTheEndScreenAndNextGoesOn()
     {
         using var game = At(0, 1);
         game.Shoot(135, 135, 4);
         Assert.Contains("YOU SCORED 1/3", game.Screen);
         Assert.True(Loaded("Level_01"));
+        Assert.Equal("UI", Game.Find<PlayerInput>().currentActionMap.name);
         game.Run("action UI/Confirm performed true", "wait 10");
         Assert.Equal(1, GameManager.instance.GetCurrentLevelIndex());
         Assert.True(Loaded("Level_02"));
+        Assert.Equal("Gameplay", Game.Find<PlayerInput>().currentActionMap.name);
     }
 
     [Fact] // Job 10 and the challenge limit: on par 3 two strokes go on, the third self-destructs the ball and resets.

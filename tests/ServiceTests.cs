@@ -80,13 +80,15 @@ public class ServiceTests
             "[FMOD] start event:/Zucko/Golfer_Lands_Sand", "[FMOD] start" + walk, "[FMOD] pause" + walk, "[FMOD] resume" + walk, "[FMOD] stop" + walk);
     }
 
-    [Fact] // Job 18: holing the last level plays the ending: fade in, the clip with its audio, its end and fade out, then the mode choice.
+    [Fact] // Jobs 18 and 9: holing the last story level gives Story and plays the ending: fade in, the clip with its audio,
+    // its end and fade out, then the mode choice.
     public void CinematicFadesInPlaysEndsAndFadesOut()
     {
         using var game = new Game().Play();
         var video = ToLastLevel(game);
         var fade = video.GetComponent<CanvasGroup>();
         game.Shoot(130, 160, 7);
+        Assert.True(AchievementManager.instance.IsTaskCompleted(Story));
         Assert.Equal(1, fade.alpha, 3);
         Assert.True(video.isPlaying());
         Assert.True(video.GetComponent<AudioSource>().isPlaying);
