@@ -87,17 +87,20 @@ public class CameraController : MonoBehaviour, ICameraInput
     /// <summary>
     /// A new level starts at its hole, from where PanCamOnScene shows the ball.
     /// </summary>
-    public void InitializeStartingPositions(Vector3 hole)
-    {
-        InitializeStartingPositionsAlreadyFinished(hole);
-    }
-
-    public void InitializeStartingPositionsAlreadyFinished(Vector3 start)
+    public void InitializeStartingPositions(Vector3 start)
     {
         level = FindObjectOfType<SceneController>();
         ball = level.GetBallTesting();
         ResetCameraState();
         SetPosition(start);
+    }
+
+    /// <summary>
+    /// A level finished before starts at the ball, with no pan.
+    /// </summary>
+    public void InitializeStartingPositionsAlreadyFinished(Vector3 start)
+    {
+        InitializeStartingPositions(start);
     }
 
     /// <summary>
