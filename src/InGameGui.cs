@@ -363,6 +363,8 @@ public class InGameGui : MonoBehaviour, IMenuInput
 
     private void OnLevelLoaded()
     {
+        // No shot or aim while the camera pans down; the finished callback turns input on.
+        (FindObjectOfType<InputManager>() as InputInterface).DisableInput();
         FindObjectOfType<SceneController>().StartLevel(MoveDownWithCamera, () =>
         {
             storySplash.Show(false);

@@ -42,13 +42,13 @@ public sealed class Game : IDisposable
     }
 
     /// <summary>Boots, presses a key and confirms the mode picked with that many Select-down steps (0 story,
-    /// 1 challenge, 2 iron), then waits until the first level takes input.</summary>
-    public Game Play(int mode = 0)
+    /// 1 challenge, 2 iron), then waits that long (by default until the first level takes input).</summary>
+    public Game Play(int mode = 0, float wait = 6)
     {
         Boot();
         Run("button Gamepad buttonSouth press", "wait 0.2", "button Gamepad buttonSouth release");
         for (var i = 0; i < mode; i++) Run("action UI/Select performed 0,-1", "action UI/Select canceled");
-        Run("action UI/Confirm performed true", "wait 6");
+        Run("action UI/Confirm performed true", $"wait {wait}");
         return this;
     }
 

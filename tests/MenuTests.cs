@@ -64,11 +64,13 @@ public class MenuTests
         Assert.DoesNotContain("IRON", game.Screen);
     }
 
-    /// Job 4: challenge saves smart balls, Level_01 starts, the camera pans to the ball and input and pause come on.
+    /// Job 4: challenge saves smart balls, Level_01 starts, the camera pans to the ball (a shot during the pan is refused)
+    /// and input and pause come on.
     [Fact]
     public void ChallengeStartsTheFirstLevelWithInputOn()
     {
-        using var game = new Game().Play(1);
+        using var game = new Game().Play(1, 1.2f);
+        game.Shoot(100, 100, 5);
         Assert.True(GamePrefManager.AreSmartBallsSelected());
         Assert.False(GamePrefManager.IsIronModeSelected());
         Assert.True(SceneManager.GetSceneByName("Level_01").isLoaded);
@@ -78,5 +80,7 @@ public class MenuTests
         Assert.True(Camera.main.transform.position.x < -1);
         game.Run("mouse move 960 540", "mouse press left", "wait 0.5");
         Assert.Contains("[FMOD] start event:/Zucko/Golfer_Squaring_Up", game.Log.ToString());
+        game.Run("action Gameplay/Pause performed true");
+        Assert.Contains("PAUSED", game.Screen);
     }
 }
