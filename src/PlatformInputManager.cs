@@ -138,5 +138,7 @@ public class PlatformInputManager : MonoBehaviour
 
     private void OnDestroy()
     {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+        InputSystem.onDeviceChange -= InputSystem_OnDeviceChange;
     }
 }

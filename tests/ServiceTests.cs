@@ -111,7 +111,7 @@ public class ServiceTests
         Assert.Contains("STORY", game.Screen);
     }
 
-    [Fact] // Job 19: a restart clears the persistent objects and boots to the menu again.
+    [Fact] // Job 19: a restart clears the persistent objects and boots to the menu again, from which a level loads cleanly.
     public void RestartingTheGameBootsAgainToTheMenu()
     {
         using var game = new Game().Play();
@@ -122,6 +122,9 @@ public class ServiceTests
         Assert.True(GameManager.instance != null && AchievementManager.IsReady());
         Assert.False(SceneManager.GetSceneByName("Level_01").isLoaded);
         Assert.Contains("PRESS ANY KEY", game.Screen);
+        game.Run("button Gamepad buttonSouth press", "wait 0.2", "button Gamepad buttonSouth release", "action UI/Confirm performed true", "wait 6");
+        Assert.True(SceneManager.GetSceneByName("Level_01").isLoaded);
+        Assert.DoesNotContain("ERROR:", game.Log.ToString());
     }
 
     class Solo : SingletonInstance<Solo> { }
