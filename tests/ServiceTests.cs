@@ -66,7 +66,7 @@ public class ServiceTests
         Assert.False(achievements.IsTaskCompleted(Par10));
     }
 
-    [Fact] // Job 17: the golfer's sounds: the geiger's volume and pitch by power, swing by power, sand landing, walking paused with the menu.
+    [Fact] // Job 17: the golfer's sounds: the geiger's volume and pitch by power, swing by power, the landing, sand landing, walking paused with the menu.
     public void GolferSoundsFollowTheShotAndPauseWithTheMenu()
     {
         using var game = new Game().Play();
@@ -77,7 +77,8 @@ public class ServiceTests
         const string aim = " event:/UI/Play_Angle_4_32", walk = " event:/Zucko/Golfer_Walking";
         InOrder(game.Log.ToString(), "[FMOD] volume 0.31" + aim, "[FMOD] pitch 0.72" + aim, "[FMOD] start" + aim, "[FMOD] volume 0.62" + aim,
             "[FMOD] pitch 1.34" + aim, "[FMOD] stop" + aim, "[FMOD] start event:/Zucko/Golfer_Main_Swing", "[FMOD] start event:/Zucko/Golfer_Putt_Swing_0.9",
-            "[FMOD] start event:/Zucko/Golfer_Lands_Sand", "[FMOD] start" + walk, "[FMOD] pause" + walk, "[FMOD] resume" + walk, "[FMOD] stop" + walk);
+            "[FMOD] Landing 1 event:/Props/Ball_Flight", "[FMOD] start event:/Zucko/Golfer_Lands_Sand", "[FMOD] start" + walk, "[FMOD] pause" + walk,
+            "[FMOD] resume" + walk, "[FMOD] stop" + walk);
     }
 
     [Fact] // Jobs 18 and 9: holing the last story level gives Story and plays the ending: fade in, the clip with its audio,

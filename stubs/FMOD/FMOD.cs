@@ -1,4 +1,4 @@
-// Stand-in for FMOD Studio's runtime API (no audio device here): writes each start, stop, pause and resume, and each change of volume or pitch, to the console.
+// Stand-in for FMOD Studio's runtime API (no audio device here): writes each start, stop, pause and resume, each change of volume or pitch, and each parameter set, to the console.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -56,7 +56,7 @@ namespace FMOD.Studio {
         public RESULT setTimelinePosition(int position) => Do(s => { s.ms = position; s.since = Time.unscaledTime; });
         public RESULT setVolume(float volume) => Do(s => { if (s.volume != volume) Log("volume " + (s.volume = volume).ToString("0.##", CultureInfo.InvariantCulture), s); });
         public RESULT setPitch(float pitch) => Do(s => { if (s.pitch != pitch) Log("pitch " + (s.pitch = pitch).ToString("0.##", CultureInfo.InvariantCulture), s); });
-        public RESULT setParameterByName(string name, float value) => Do(s => { });
+        public RESULT setParameterByName(string name, float value) => Do(s => Log(name + " " + value.ToString("0.##", CultureInfo.InvariantCulture), s));
         public RESULT set3DAttributes(FMOD.ATTRIBUTES_3D attributes) => Do(s => { });
     }
 }
