@@ -364,7 +364,8 @@ public class InGameGui : MonoBehaviour, IMenuInput
     private void OnLevelLoaded()
     {
         // No shot or aim while the camera pans down; the finished callback turns input on.
-        (FindObjectOfType<InputManager>() as InputInterface).DisableInput();
+        var input = FindObjectOfType<InputManager>() as InputInterface;
+        input.DisableInput();
         FindObjectOfType<SceneController>().StartLevel(MoveDownWithCamera, () =>
         {
             storySplash.Show(false);
@@ -372,7 +373,6 @@ public class InGameGui : MonoBehaviour, IMenuInput
             ShowIngameScore();
         }, () =>
         {
-            var input = FindObjectOfType<InputManager>() as InputInterface;
             input.EnableInput();
             input.InputEnabledHUD(true);
             EnablePause();
