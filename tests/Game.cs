@@ -41,12 +41,16 @@ public sealed class Game : IDisposable
         return this;
     }
 
-    /// <summary>Boots, presses a key and confirms the mode picked with that many Select-down steps (0 story,
+    /// <summary>Boots, then chooses the mode (see ChooseMode).</summary>
+    public Game Play(int mode = 0, float wait = 6) => Boot().ChooseMode(mode, wait);
+
+    public void PressAnyKey() => Run("button Gamepad buttonSouth press", "wait 0.2", "button Gamepad buttonSouth release");
+
+    /// <summary>At PRESS ANY KEY: presses a key and confirms the mode picked with that many Select-down steps (0 story,
     /// 1 challenge, 2 iron), then waits that long (by default until the first level takes input).</summary>
-    public Game Play(int mode = 0, float wait = 6)
+    public Game ChooseMode(int mode = 0, float wait = 6)
     {
-        Boot();
-        Run("button Gamepad buttonSouth press", "wait 0.2", "button Gamepad buttonSouth release");
+        PressAnyKey();
         for (var i = 0; i < mode; i++) Run("action UI/Select performed 0,-1", "action UI/Select canceled");
         Run("action UI/Confirm performed true", $"wait {wait}");
         return this;

@@ -7,8 +7,6 @@ using Xunit;
 
 public class MenuTests
 {
-    static void PressAnyKey(Game game) => game.Run("button Gamepad buttonSouth press", "wait 0.2", "button Gamepad buttonSouth release");
-
     /// Job 2: the pressing pad becomes the active device (the others switched off, then the scheme step on), the modes show.
     [Fact]
     public void PressAnyKeyMakesThePressingDeviceActiveAndOpensTheModes()
@@ -17,7 +15,7 @@ public class MenuTests
         var changes = new List<(InputDevice, InputDeviceChange)>();
         void Record(InputDevice d, InputDeviceChange c) => changes.Add((d, c));
         InputSystem.onDeviceChange += Record;
-        try { PressAnyKey(game); }
+        try { game.PressAnyKey(); }
         finally { InputSystem.onDeviceChange -= Record; }
 
         Assert.Equal(InputSystem.devices.OfType<Gamepad>().Single().deviceId, PlatformInputManager.instance.activeDeviceId);
@@ -35,7 +33,7 @@ public class MenuTests
     public void DisconnectingADeviceEnablesTheOthersAgain()
     {
         using var game = new Game().Boot();
-        PressAnyKey(game);
+        game.PressAnyKey();
         var pad = InputSystem.devices.OfType<Gamepad>().Single();
         var keyboard = InputSystem.devices.OfType<Keyboard>().Single();
         InputSystem.DisableDevice(keyboard);
@@ -55,7 +53,7 @@ public class MenuTests
         Assert.Equal("PlayerInputDefault", input.name);
         Assert.Equal("UI", input.currentActionMap.name);
 
-        PressAnyKey(game);
+        game.PressAnyKey();
         for (var i = 0; i < 3; i++) game.Run("action UI/Select performed 0,-1", "action UI/Select canceled");
         game.Run("action UI/Confirm performed false", "action UI/Cancel performed true", "action UI/SecondarySelect performed 1");
         Assert.Contains("IRON", game.Screen);

@@ -123,7 +123,7 @@ public class ServiceTests
         Assert.True(GameManager.instance != null && AchievementManager.IsReady());
         Assert.False(SceneManager.GetSceneByName("Level_01").isLoaded);
         Assert.Contains("PRESS ANY KEY", game.Screen);
-        game.Run("button Gamepad buttonSouth press", "wait 0.2", "button Gamepad buttonSouth release", "action UI/Confirm performed true", "wait 6");
+        game.ChooseMode();
         Assert.True(SceneManager.GetSceneByName("Level_01").isLoaded);
         Assert.DoesNotContain("ERROR:", game.Log.ToString());
     }
