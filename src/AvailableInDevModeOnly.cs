@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Removes only this component, not its GameObject, in non-debug builds.
+/// Removes its GameObject in non-debug builds.
 /// </summary>
 public class AvailableInDevModeOnly : MonoBehaviour
 {
@@ -9,7 +9,7 @@ public class AvailableInDevModeOnly : MonoBehaviour
     {
         if (!Debug.isDebugBuild)
         {
-            Destroy(this);
+            Destroy(gameObject);
         }
     }
 }

@@ -140,7 +140,8 @@ public class ServiceTests
         var go = Scenes.Go("Parts");
         var bar = Scenes.Add<Scrollbar>(go);
         Scenes.Add<ScrollbarStepsUpdater>(go, ("stepsAmount", 7));
-        var devOnly = Scenes.Add<AvailableInDevModeOnly>(go);
+        var devOnly = Scenes.Go("DevOnly");
+        Scenes.Add<AvailableInDevModeOnly>(devOnly);
         var flare = Scenes.Add<PS4LensFlareDeactivator>(go);
         var sprite = Scenes.Add<SpriteRenderer>(go);
         var first = Scenes.Add<Solo>(Scenes.Go("First"));
