@@ -48,7 +48,8 @@ public class InputTests
         Assert.Equal(-6, Ball.x, 1);
     }
 
-    /// Job 7: forceTouchControls takes TouchInput on a touch screen (fingers), else MouseInput (the mouse as a finger).
+    /// Job 7: forceTouchControls takes TouchInput on a touch screen (fingers), else MouseInput (the mouse as a finger);
+    /// a finger lifted while the pause menu is open leaves the touch input free, with no error.
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -56,11 +57,13 @@ public class InputTests
     {
         using var game = new Game(forceTouchControls: true, touchscreen: touchscreen).Play();
         Assert.Contains("InputManager Awake input = com.veldefen.input." + (touchscreen ? "TouchInput" : "MouseInput"), game.Log.ToString());
-        if (touchscreen) game.Run("touch 0 began 960 540", "wait 0.6", "touch 0 moved 1010 590", "touch 0 moved 1060 640", "wait 0.2", "touch 0 ended");
+        if (touchscreen) game.Run("touch 0 began 960 540", "wait 0.1", "action Gameplay/Pause performed true", "touch 0 ended", "action UI/Cancel performed true", "wait 0.5",
+            "touch 0 began 960 540", "wait 0.6", "touch 0 moved 1010 590", "touch 0 moved 1060 640", "wait 0.2", "touch 0 ended");
         else game.Run("mouse move 960 540", "mouse press left", "wait 0.6", "mouse move 1010 590", "mouse move 1060 640", "wait 0.2", "mouse release left");
         game.Run("wait 8");
         Assert.Contains("Strokes: 1", game.Screen);
         Assert.True(Ball.x > -5);
+        Assert.DoesNotContain("ERROR:", game.Log.ToString());
     }
 
     /// Job 8: pause stops time and the golfer's sounds, Cancel resumes; restart from the menu zeroes the strokes and reports.

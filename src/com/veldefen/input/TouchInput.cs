@@ -78,6 +78,13 @@ namespace com.veldefen.input
                         break;
                     }
 
+                    // The finger went up on a frame this state did not see (a blocked guide returned,
+                    // or the pause menu held the update), so no touch is left to read.
+                    if (Input.touchCount == 0)
+                    {
+                        SwitchInputStateTo(State.FREE);
+                        break;
+                    }
 
                     // A drag past FirstFingerThreshold makes this touch a camera pan; after this
                     // break the touch can no longer start a shot.
