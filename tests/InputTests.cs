@@ -104,6 +104,22 @@ public class InputTests
         Assert.Equal(2, game.Log.ToString().Split("[FMOD] start event:/Zucko/Golfer_Squaring_Up").Length - 1);
     }
 
+    /// Rule: with the screen density unknown (dpi 0) the cancel distance is 0, and a drag back to the press point still
+    /// cancels rather than shoots, with the mouse controls and with the touch controls' mouse emulation.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void BackAtThePressPointCancelsWhenTheDpiIsUnknown(bool forceTouchControls)
+    {
+        using var game = new Game(forceTouchControls);
+        Screen.dpi = 0;
+        game.Play();
+        game.Run("mouse move 960 540", "mouse press left", "wait 0.6", "mouse move 1060 640", "wait 0.2", "mouse move 960 540", "wait 0.2",
+            "mouse release left", "wait 8");
+        Assert.Contains("Strokes: 0", game.Screen);
+        Assert.Equal(-6, Ball.x, 1);
+    }
+
     /// Rule: with controls_inverted the drag direction flips, so a drag down-left shoots up-right like a normal up-right drag.
     [Fact]
     public void InvertedControlsFlipTheShot()

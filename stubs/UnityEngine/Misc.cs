@@ -31,10 +31,11 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static float dpi => 96;
+        /// <summary>What the host reports; 0 where the density is unknown, as Unity answers then.</summary>
+        public static float dpi { get; set; } = 96;
         public static bool fullScreen { get; set; } = true;
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-        internal static void Clear() => SetResolution(1920, 1080, true);
+        internal static void Clear() { SetResolution(1920, 1080, true); dpi = 96; }
     }
 
     public class Camera : Behaviour

@@ -144,7 +144,7 @@ namespace com.veldefen.input
 
                     break;
                 case State.ONE_FINGER:
-                    if (Vector2.Distance(Input.mousePosition, firstFingerInitialPosition) < CancelDistance)
+                    if (Vector2.Distance(Input.mousePosition, firstFingerInitialPosition) <= CancelDistance)
                     {
                         if (Input.GetMouseButtonUp(0))
                         {

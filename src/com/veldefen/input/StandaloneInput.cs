@@ -164,7 +164,7 @@ namespace com.veldefen.input
                         break;
                     }
 
-                    bool isCanceled = Vector2.SqrMagnitude(value - initialMousePosition) < cancelDistance * cancelDistance;
+                    bool isCanceled = Vector2.SqrMagnitude(value - initialMousePosition) <= cancelDistance * cancelDistance;
                     if (Mouse.current.leftButton.isPressed)
                     {
                         aimVector = isCanceled ? Vector2.zero : CalculateDeltaVector(value, initialMousePosition);

@@ -196,7 +196,7 @@ namespace com.veldefen.input
                 // Going back inside CancelDistance cancels the drag; releasing there aborts,
                 // holding there returns to the zero-aim state with the countdown armed.
                 case State.ONE_FINGER:
-                    if (Input.touchCount > 0 && Vector2.Distance(Input.GetTouch(0).position, firstFingerInitialPosition) < CancelDistance)
+                    if (Input.touchCount > 0 && Vector2.Distance(Input.GetTouch(0).position, firstFingerInitialPosition) <= CancelDistance)
                     {
                         if (Input.GetTouch(0).phase == TouchPhase.Ended)
                         {
