@@ -123,12 +123,12 @@ public class EpicGamesPlatform : ISocialPlatform {
         // If editor, wrapper can return AlreadyConfigured since the wrapper is initialized when loaded not only via game init.
         bool isEditorAlreadyConfigured = Application.isEditor && initializeResult == Result.AlreadyConfigured;
         // In the editor AlreadyConfigured counts as success and setup continues; in a build it
-        // returns true early without creating the platform, so Update never ticks and Login does
+        // returns false without creating the platform, so Update never ticks and Login does
         // not run.
         if (initializeResult != Result.Success && !isEditorAlreadyConfigured) {
             if (initializeResult == Result.AlreadyConfigured) {
                 UnityEngine.Debug.Log("Already initialize platform");
-                return true;
+                return false;
             }
 
             UnityEngine.Debug.LogError("Failed to initialize platform: " + initializeResult);

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using Epic.OnlineServices.Platform;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -40,6 +41,19 @@ public class ServiceTests
         Assert.Contains("[EOS] Auth login with exchange code: Success", log);
         Assert.Contains("[EOS] Unlocked FirstHole for puid-", log);
         Assert.Contains("[EOS] Unlocked FirstPar for puid-", log);
+    }
+
+    [Fact] // Job 15: with the SDK already configured in the process the platform is not created, and boot goes on with no sign-in
+    // and no error.
+    public void AlreadyConfiguredSdkSkipsTheSignInWithoutAnError()
+    {
+        using var game = new Game();
+        PlatformInterface.Initialize(new InitializeOptions());
+        game.Boot();
+        PlatformInterface.Shutdown();
+        Assert.Contains("Already initialize platform", game.Log.ToString());
+        Assert.DoesNotContain("ERROR:", game.Log.ToString());
+        Assert.Contains("PRESS ANY KEY", game.Screen);
     }
 
     [Fact] // Par tiers count saved scores from 1 to par over all levels; HoleInOneX needs three scores of 1.
