@@ -280,6 +280,7 @@ namespace com.veldefen.input
                         {
                             //We got inconsistent movement. One finger gets lifted up, but not the second one.
                             //Register that touch as almost zero magnitude
+                            deltaMagnitudeTimes[touchIndex] = Input.GetTouch(0).deltaTime;
                             deltaMagnitudes[touchIndex++] = 0f;
 
                             if (touchIndex == deltaMagnitudes.Length)
