@@ -81,6 +81,11 @@ public class WikiContentLoader : SwipeScrollHorizontal
         ResetElements();
         entries = new List<WikiEntry>();
         pageLevels = new List<int>();
+        if (entriesHandle != null)
+        {
+            // A call while shown (a language change) releases the entries of the last call first.
+            OnDisable();
+        }
         entriesHandle = new List<AsyncOperationHandle<GameObject>>();
         
         buttonRects = new [] { exitButtonRect };
