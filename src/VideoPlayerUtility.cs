@@ -125,6 +125,7 @@ public class VideoPlayerUtility : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
+        canvasGroup.alpha = endValue;
         onCompleted?.Invoke();
     }
 
