@@ -49,7 +49,7 @@ public class InputTests
     }
 
     /// Job 7: forceTouchControls takes TouchInput on a touch screen (fingers), else MouseInput (the mouse as a finger);
-    /// a finger lifted while the pause menu is open leaves the touch input free, with no error.
+    /// a press let go while the pause menu is open leaves the input free, with no aim and no error.
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -57,9 +57,11 @@ public class InputTests
     {
         using var game = new Game(forceTouchControls: true, touchscreen: touchscreen).Play();
         Assert.Contains("InputManager Awake input = com.veldefen.input." + (touchscreen ? "TouchInput" : "MouseInput"), game.Log.ToString());
-        if (touchscreen) game.Run("touch 0 began 960 540", "wait 0.1", "action Gameplay/Pause performed true", "touch 0 ended", "action UI/Cancel performed true", "wait 0.5",
-            "touch 0 began 960 540", "wait 0.6", "touch 0 moved 1010 590", "touch 0 moved 1060 640", "wait 0.2", "touch 0 ended");
-        else game.Run("mouse move 960 540", "mouse press left", "wait 0.6", "mouse move 1010 590", "mouse move 1060 640", "wait 0.2", "mouse release left");
+        var (press, release) = touchscreen ? ("touch 0 began 960 540", "touch 0 ended") : ("mouse press left", "mouse release left");
+        game.Run("mouse move 960 540", press, "wait 0.1", "action Gameplay/Pause performed true", release, "action UI/Cancel performed true", "wait 0.5");
+        Assert.DoesNotContain("Golfer_Squaring_Up", game.Log.ToString());
+        if (touchscreen) game.Run("touch 0 began 960 540", "wait 0.6", "touch 0 moved 1010 590", "touch 0 moved 1060 640", "wait 0.2", "touch 0 ended");
+        else game.Run("mouse press left", "wait 0.6", "mouse move 1010 590", "mouse move 1060 640", "wait 0.2", "mouse release left");
         game.Run("wait 8");
         Assert.Contains("Strokes: 1", game.Screen);
         Assert.True(Ball.x > -5);

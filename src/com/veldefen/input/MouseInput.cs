@@ -43,6 +43,14 @@ namespace com.veldefen.input
 
                     break;
                 case State.DECIDING:
+                    // The button went up on a frame this state did not see (a blocked guide returned,
+                    // or the pause menu held the update), so the press is over.
+                    if (!Input.GetMouseButton(0))
+                    {
+                        SwitchInputStateTo(State.FREE);
+                        break;
+                    }
+
                     if (Input.GetKey(KeyCode.LeftControl))
                     {
                         lastMousePosition = firstFingerInitialPosition;
