@@ -49,7 +49,8 @@ public class InputTests
     }
 
     /// Job 7: forceTouchControls takes TouchInput on a touch screen (fingers), else MouseInput (the mouse as a finger);
-    /// a press let go while the pause menu is open leaves the input free, with no aim and no error.
+    /// a press let go while the pause menu is open leaves the input free, with no aim and no error; with the mouse, an aim
+    /// let go under the menu shoots when play resumes.
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -66,6 +67,10 @@ public class InputTests
         Assert.Contains("Strokes: 1", game.Screen);
         Assert.True(Ball.x > -5);
         Assert.DoesNotContain("ERROR:", game.Log.ToString());
+        if (touchscreen) return;
+        game.Run("mouse move 960 540", "mouse press left", "wait 0.6", "mouse move 1010 590", "wait 0.2", "action Gameplay/Pause performed true",
+            "mouse release left", "action UI/Cancel performed true", "wait 8");
+        Assert.Contains("Strokes: 2", game.Screen);
     }
 
     /// Job 8: pause stops time and the golfer's sounds, Cancel resumes; restart from the menu zeroes the strokes and reports.

@@ -106,7 +106,7 @@ namespace com.veldefen.input
                 case State.FRONTAL_READY_TO_CANCEL:
                     playerInput.Aim(Vector2.zero);
 
-                    if (Input.GetMouseButtonUp(0))
+                    if (!Input.GetMouseButton(0))
                     {
                         SwitchInputStateTo(State.BLOCKED);
 
@@ -137,7 +137,7 @@ namespace com.veldefen.input
                 case State.READY_TO_CANCEL:
                     playerInput.Aim(Vector2.zero);
 
-                    if (Input.GetMouseButtonUp(0))
+                    if (!Input.GetMouseButton(0))
                     {
                         guide?.CancelTouch();
                         SwitchInputStateTo(State.FREE);
@@ -154,7 +154,7 @@ namespace com.veldefen.input
                 case State.ONE_FINGER:
                     if (Vector2.Distance(Input.mousePosition, firstFingerInitialPosition) <= CancelDistance)
                     {
-                        if (Input.GetMouseButtonUp(0))
+                        if (!Input.GetMouseButton(0))
                         {
                             SwitchInputStateTo(State.BLOCKED);
                             
@@ -172,7 +172,7 @@ namespace com.veldefen.input
                             SwitchInputStateTo(State.FRONTAL_READY_TO_CANCEL);
                         }
                     }
-                    else if (Input.GetMouseButtonUp(0))
+                    else if (!Input.GetMouseButton(0))
                     {
                         SwitchInputStateTo(playerInput.Shoot(CalculateDeltaVector(Input.mousePosition, firstFingerInitialPosition)) ? State.BLOCKED : State.FREE);
                     }
@@ -182,7 +182,7 @@ namespace com.veldefen.input
                     }
                     break;
                 case State.TWO_FINGERS:
-                    if (Input.GetMouseButtonUp(0))
+                    if (!Input.GetMouseButton(0))
                     {
                         SwitchInputStateTo(State.FREE);
                     } 
@@ -214,7 +214,7 @@ namespace com.veldefen.input
 
                     break;
                 case State.CAMERA_ONE_FINGER:
-                    if (Input.GetMouseButtonUp(0))
+                    if (!Input.GetMouseButton(0))
                     {
                         SwitchInputStateTo(State.FREE);
                     }
