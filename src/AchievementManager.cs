@@ -147,7 +147,7 @@ public class AchievementManager : MonoBehaviour {
             int sceneScore = GamePrefManager.GetSceneScore(GameManager.instance.GetSceneListItems()[i].FileName);
             // A score of 0 means not played; for example, a score of 3 on a par 4 counts, and so
             // does a hole in one.
-            if (sceneScore > 0 && sceneScore <= GameManager.instance.GetSceneListItems()[i].Pair) {
+            if (sceneScore > 0 && sceneScore <= GameManager.instance.GetSceneListItems()[i].Par) {
                 completedHoleCount++;
             }
 

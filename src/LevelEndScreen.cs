@@ -25,7 +25,7 @@ public class LevelEndScreen : MonoBehaviour
         var index = GameManager.instance.GetCurrentLevelIndex();
         prevEnabled = index > 0;
         gameObject.SetActive(true);
-        endOfHolePanel.ShowEndOfHolePanel(true, prevEnabled, strokes, GameManager.instance.GetCurrentLevel().Pair,
+        endOfHolePanel.ShowEndOfHolePanel(true, prevEnabled, strokes, GameManager.instance.GetCurrentLevel().Par,
             () => Close(next),
             () => Close(() => InGameGui.instance.GoToLevel(index - 1)),
             () => Close(() => FindObjectOfType<SceneController>().ResetLevelFast()));

@@ -429,7 +429,7 @@ public class SceneController : MonoBehaviour
     {
         // With smart balls on, reaching par in strokes ends the attempt; par 4 triggers on the
         // fourth stroke.
-        return GamePrefManager.AreSmartBallsSelected() && numberOfStrikes >= GameManager.instance.GetCurrentLevel().Pair;
+        return GamePrefManager.AreSmartBallsSelected() && numberOfStrikes >= GameManager.instance.GetCurrentLevel().Par;
     }
 
     public void ResetLevelFromUI()

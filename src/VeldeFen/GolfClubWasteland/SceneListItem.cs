@@ -27,16 +27,16 @@ namespace VeldeFen.GolfClubWasteland {
         /// Only four fields are set here; atmosphere sound, wiki unlocks and path keep their
         /// defaults unless serialized data fills them.
         /// </summary>
-        public SceneListItem(bool includeScene, int pair, string sceneName, string fileName) {
+        public SceneListItem(bool includeScene, int par, string sceneName, string fileName) {
             this.includeScene = includeScene;
-            this.pair = pair;
+            this.pair = par;
             this.sceneName = sceneName;
             this.fileName = fileName;
         }
 
         public bool IncludeScene => includeScene;
         public AthmosSoundType AtmosSound => atmosSound;
-        public int Pair => pair;
+        public int Par => pair;
         public string Title => sceneName;
         public string FileName => fileName;
         public int WikiUnlock1 => wikiUnlock1;
