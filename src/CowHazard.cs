@@ -54,7 +54,7 @@ public class CowHazard : DelayedHazard
 
   private IEnumerator CowHazardFinished(TheBall ball)
   {
-    VeldeFen.GolfClubWasteland.Gameplay.AchievementImplementation.AnimalLover.Feed(AnimalLover.Animal.COW);
+    AnimalLover.Feed(AnimalLover.Animal.COW);
     // WaitForSeconds uses scaled time, so a paused game also pauses the ball's return.
     yield return new WaitForSeconds(1.0f);
     ball.ShowBall();

@@ -121,7 +121,7 @@ public class SceneController : MonoBehaviour
         controlState = ControllerStates.IDLE;
 
         // plug back ball shot start callback
-        ball.onShotCallback = ball.onShotCallback + BallStartMoving;
+        ball.onShotCallback += BallStartMoving;
         // plug back ball shot stoped moving callback
         ball.onStopCallback = OnBallStoppedMoving;
 
@@ -590,7 +590,7 @@ public class SceneController : MonoBehaviour
         // Only the left, right and bottom edges count; a ball can leave through the top and come
         // back.
         return (ballPoint.x > upperRightCornerLimit.position.x + CAMERA_BOUNDS_OFFSET || ballPoint.x < lowerLeftCornerLimit.position.x - CAMERA_BOUNDS_OFFSET ||
-            ballPoint.y < lowerLeftCornerLimit.position.y - CAMERA_BOUNDS_OFFSET) && ball.isMoving == true;
+            ballPoint.y < lowerLeftCornerLimit.position.y - CAMERA_BOUNDS_OFFSET) && ball.isMoving;
     }
 
     bool IsOutOfBoundsNoOffset()

@@ -18,7 +18,6 @@ public class SingletonInstance<T> : MonoBehaviour where T : MonoBehaviour
         {
             Destroy(gameObject);
         }
-        gameObject.name = gameObject.name;
         // OnInitialize also runs on a copy that is being destroyed, because Destroy takes effect
         // only at the end of the frame.
         OnInitialize();

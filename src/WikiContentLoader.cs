@@ -89,7 +89,6 @@ public class WikiContentLoader : SwipeScrollHorizontal
         entriesHandle = new List<AsyncOperationHandle<GameObject>>();
         
         buttonRects = new [] { exitButtonRect };
-        entries ??= new List<WikiEntry>();
         // Divides by the canvas scale so the pager covers the screen in canvas units. For example,
         // 1920x1080 at scale 2 gives 960x540.
         rectTransform.sizeDelta = new Vector2(Screen.width, Screen.height) / CanvasScalerScript.scaleFactor;

@@ -22,8 +22,7 @@ public class WindowsModeSetup : MonoBehaviour
 
     bool GetSavedWindowsMode()
     {
-        var isWindows = GamePrefManager.IsWindowsMode();
-        return isWindows;
+        return GamePrefManager.IsWindowsMode();
     }
 
     public void SetWindowsMode(bool isWindowsMode)

@@ -52,10 +52,10 @@ public class ZuckoSoundController : MonoBehaviour, IZuckoSound
     /// These handles are kept after release() so the running sounds can still be paused, retuned or
     /// stopped; FMOD frees each instance once it stops.
     /// </summary>
-    private FMOD.Studio.EventInstance flightInstance;
-    private FMOD.Studio.EventInstance walkingInstance;
-    private FMOD.Studio.EventInstance aimInstance;
-    private FMOD.Studio.EventInstance extraInstance;
+    private EventInstance flightInstance;
+    private EventInstance walkingInstance;
+    private EventInstance aimInstance;
+    private EventInstance extraInstance;
 
     private void Start()
     {

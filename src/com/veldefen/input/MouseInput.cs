@@ -201,7 +201,7 @@ namespace com.veldefen.input
                         }
                         else
                         {
-                            firstFingerInitialPosition = firstFingerInitialPosition + deltaPosition;
+                            firstFingerInitialPosition += deltaPosition;
                             touchOne.deltaPosition = deltaPosition;
                         }
 
@@ -246,9 +246,7 @@ namespace com.veldefen.input
             Vector2 touchZeroPrevPos = touchZero.position - touchZero.deltaPosition;
             Vector2 touchOnePrevPos = touchOne.position - touchOne.deltaPosition;
             
-            Vector2 currentPosition = (touchOne.position + touchZero.position)/2f;
-            Vector2 lastPosition = (touchZeroPrevPos + touchOnePrevPos)/2f;
-            float lastMagnitude = ((touchZeroPrevPos - touchOnePrevPos) ).magnitude;
+            float lastMagnitude = (touchZeroPrevPos - touchOnePrevPos).magnitude;
      
             // Find the magnitude of the vector (the distance) between the touches in each frame.
             return (touchZero.position - touchOne.position).magnitude - lastMagnitude;

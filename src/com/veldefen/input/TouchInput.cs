@@ -67,9 +67,9 @@ namespace com.veldefen.input
 
                     break;
                 case State.DECIDING:
-                    if ((Input.touchCount > 1
-                         && (Input.GetTouch(1).phase == TouchPhase.Began || Input.GetTouch(1).phase == TouchPhase.Moved ||
-                             Input.GetTouch(1).phase == TouchPhase.Stationary)))
+                    if (Input.touchCount > 1
+                        && (Input.GetTouch(1).phase == TouchPhase.Began || Input.GetTouch(1).phase == TouchPhase.Moved ||
+                            Input.GetTouch(1).phase == TouchPhase.Stationary))
                     {
                         deltaMagnitudes = new float[NUMBER_OF_AVERAGE_TOUCHES];
                         deltaMagnitudeTimes = new float[NUMBER_OF_AVERAGE_TOUCHES];
@@ -354,8 +354,6 @@ namespace com.veldefen.input
             Vector2 touchZeroPrevPos = touchZero.position - touchZero.deltaPosition;
             Vector2 touchOnePrevPos = touchOne.position - touchOne.deltaPosition;
             
-            Vector2 currentPosition = (touchOne.position + touchZero.position)/2f;
-            Vector2 lastPosition = (touchZeroPrevPos + touchOnePrevPos)/2f;
             float lastMagnitude = (touchZeroPrevPos - touchOnePrevPos).magnitude;
 
             // Find the magnitude of the vector (the distance) between the touches in each frame.
