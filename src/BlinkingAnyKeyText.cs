@@ -25,19 +25,19 @@ public class BlinkingAnyKeyText : MonoBehaviour
         // Uses real time, so blinking continues while timeScale is 0.
         while(gameObject.activeInHierarchy)
         {
-            float animtTime = 1.0f;
+            float animTime = 1.0f;
             float startTime = Time.realtimeSinceStartup;
-            while (Time.realtimeSinceStartup - startTime < animtTime)
+            while (Time.realtimeSinceStartup - startTime < animTime)
             {
-                text.color = Color.Lerp(fullColor, transparentColor, (Time.realtimeSinceStartup - startTime) / animtTime);
+                text.color = Color.Lerp(fullColor, transparentColor, (Time.realtimeSinceStartup - startTime) / animTime);
                 yield return null;
             }
             // Forces the exact end color, since the last frame's fraction is below 1.
             text.color = transparentColor;
             startTime = Time.realtimeSinceStartup;
-            while (Time.realtimeSinceStartup - startTime < animtTime)
+            while (Time.realtimeSinceStartup - startTime < animTime)
             {
-                text.color = Color.Lerp(transparentColor, fullColor, (Time.realtimeSinceStartup - startTime) / animtTime);
+                text.color = Color.Lerp(transparentColor, fullColor, (Time.realtimeSinceStartup - startTime) / animTime);
                 yield return null;
             }
             text.color = fullColor;

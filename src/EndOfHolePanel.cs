@@ -26,13 +26,13 @@ public class EndOfHolePanel : MonoBehaviour
     Action prevCallback;
     Action replayCallback;
 
-    public void ShowEndOfHolePanel(bool nextEnabled, bool prevEmabled, int strikes, int handicap,
+    public void ShowEndOfHolePanel(bool nextEnabled, bool prevEnabled, int strikes, int handicap,
         Action nextCallback, Action prevCallback, Action replayCallback)
     {
         // Shows strokes over par, like YOU SCORED 5/4.
         score.text = "YOU SCORED " + strikes.ToString() + "/" + handicap.ToString();
 
-        previos.interactable = prevEmabled;
+        previos.interactable = prevEnabled;
         next.interactable = nextEnabled;
         this.nextCallback = nextCallback;
         this.prevCallback = prevCallback;

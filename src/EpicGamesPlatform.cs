@@ -251,27 +251,27 @@ public class EpicGamesPlatform : ISocialPlatform {
         }
     }
 
-    private void UnlockUserAchievement(AchievementManager.AchievementID achievementsId) {
+    private void UnlockUserAchievement(AchievementManager.AchievementID achievementID) {
         // Until Auth and Connect login finish there is no interface or user to unlock for.
         if (!hasInitialized || achievementsInterface == null || userID == null) {
             return;
         }
 
         // EOS achievement IDs must match the enum member names exactly.
-        string[] achievements = new[] { achievementsId.ToString() };
-        VelnoTro.Log("Achievement to unlock: " + achievementsId.ToString());
-        var _opts = new UnlockAchievementsOptions();
-        _opts.UserId = userID;
-        _opts.AchievementIds = achievements;
-        achievementsInterface.UnlockAchievements(_opts, null, new OnUnlockAchievementsCompleteCallback(OnUnlockAchievement));
+        string[] achievements = new[] { achievementID.ToString() };
+        VelnoTro.Log("Achievement to unlock: " + achievementID.ToString());
+        var options = new UnlockAchievementsOptions();
+        options.UserId = userID;
+        options.AchievementIds = achievements;
+        achievementsInterface.UnlockAchievements(options, null, OnUnlockAchievement);
     }
 
-    private void OnUnlockAchievement(OnUnlockAchievementsCompleteCallbackInfo UAchievementCallback) {
-        if (UAchievementCallback.ResultCode == Result.Success) {
+    private void OnUnlockAchievement(OnUnlockAchievementsCompleteCallbackInfo callbackInfo) {
+        if (callbackInfo.ResultCode == Result.Success) {
             VelnoTro.Log("Unlock Achievements Sucess!");
         }
         else {
-            VelnoTro.LogError("Error to unlock achievements! => Error " + UAchievementCallback.ResultCode);
+            VelnoTro.LogError("Error to unlock achievements! => Error " + callbackInfo.ResultCode);
         }
     }
 

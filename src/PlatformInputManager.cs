@@ -65,10 +65,10 @@ public class PlatformInputManager : MonoBehaviour
         VelnoTro.Log($"<color=yellow>Finded Player input => " + playerInput + "</color>");
     }
 
-    private void InputSystem_OnDeviceChange(InputDevice input, InputDeviceChange arg2)
+    private void InputSystem_OnDeviceChange(InputDevice input, InputDeviceChange change)
     {
-        VelnoTro.Log($"[InputSystem_OnDeviceChange] input {input}, InputDeviceChange {arg2}");
-        switch (arg2)
+        VelnoTro.Log($"[InputSystem_OnDeviceChange] input {input}, InputDeviceChange {change}");
+        switch (change)
         {
             case InputDeviceChange.Disconnected:
                 CallControllerApplet(OnControllerAdded);
@@ -90,7 +90,7 @@ public class PlatformInputManager : MonoBehaviour
         playerInput = FindObjectOfType<PlayerInput>();
     }
 
-    public void CallControllerApplet(Action onSucess)
+    public void CallControllerApplet(Action onSuccess)
     {
     }
 

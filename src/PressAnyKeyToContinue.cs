@@ -48,14 +48,14 @@ public class PressAnyKeyToContinue : MonoBehaviour {
     }
 
 
-    private void AnyInputAction_performed(InputAction.CallbackContext obj) {
+    private void AnyInputAction_performed(InputAction.CallbackContext context) {
         VelnoTro.Log("Pressed!");
-        VelnoTro.Log("value type=> " + obj.valueType);
-        VelnoTro.Log("action => " + obj.action);
-        VelnoTro.Log("Called from controller => " + obj.control);
+        VelnoTro.Log("value type=> " + context.valueType);
+        VelnoTro.Log("action => " + context.action);
+        VelnoTro.Log("Called from controller => " + context.control);
         // The device that pressed becomes the active input device before the control scheme is
         // chosen.
-        PlatformInputManager.instance.SetActiveDeviceUID(obj.control.device.deviceId);
+        PlatformInputManager.instance.SetActiveDeviceUID(context.control.device.deviceId);
         PlatformInputManager.SetCorrectControlSchemeForPlayer();
 
         ContinueProgress();

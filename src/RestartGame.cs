@@ -36,17 +36,17 @@ public class RestartGame : MonoBehaviour
         yield return GameManager.UnloadCurrentSceneAsync();
         // The roots come from this object's own scene, which is the DontDestroyOnLoad scene after
         // Awake moved it there.
-        GameObject[] go = instance.GetAllRootsOfDontDestroyOnLoad();
+        GameObject[] roots = instance.GetAllRootsOfDontDestroyOnLoad();
 
-        for (int i = 0; i < go.Length; i++)
+        for (int i = 0; i < roots.Length; i++)
         {
             // Everything persistent except this restarter is destroyed, so the game starts again
             // without leftover managers.
-            if (instance.gameObject != go[i])
+            if (instance.gameObject != roots[i])
             {
                 try
                 {
-                    DestroyImmediate(go[i]);
+                    DestroyImmediate(roots[i]);
                 }
                 catch (System.Exception ex)
                 {

@@ -250,14 +250,14 @@ namespace com.veldefen.input
                     if (Input.touchCount == 0 || (Input.GetTouch(0).phase == TouchPhase.Ended &&
                         (Input.touchCount == 1 || Input.GetTouch(1).phase == TouchPhase.Ended)))
                     {
-                        // sum is the total change in finger spread over the last 10 frames and
-                        // sum2 the total time those two-finger frames took, passed on for the
-                        // release zoom fling.
-                        float sum = deltaMagnitudes.Sum();
-                        float sum2 = deltaMagnitudeTimes.Sum();
+                        // deltaMagnitudeSum is the total change in finger spread over the last 10
+                        // frames and deltaTimeSum the total time those two-finger frames took,
+                        // passed on for the release zoom fling.
+                        float deltaMagnitudeSum = deltaMagnitudes.Sum();
+                        float deltaTimeSum = deltaMagnitudeTimes.Sum();
 
                         SwitchInputStateTo(State.FREE);
-                        cameraInput.SwipeZoom(sum, sum2);
+                        cameraInput.SwipeZoom(deltaMagnitudeSum, deltaTimeSum);
                     }
                     else
                     {
