@@ -9,7 +9,7 @@ public class CloudSyncManager : MonoBehaviour
 {
     public static CloudSyncManager instance;
 
-    public event Action onCouldSyncedChange;
+    public event Action onCloudSyncedChange;
 
     void Awake()
     {
@@ -19,12 +19,12 @@ public class CloudSyncManager : MonoBehaviour
     /// <summary>
     /// Pushes every level's saved best score.
     /// </summary>
-    public void SetAllLevesToCloud()
+    public void SetAllLevelsToCloud()
     {
         foreach (var level in GameManager.Levels)
         {
             Debug.Log($"[Cloud] {level.FileName} = {GamePrefManager.GetSceneScore(level.FileName)}");
         }
-        onCouldSyncedChange?.Invoke();
+        onCloudSyncedChange?.Invoke();
     }
 }

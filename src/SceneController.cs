@@ -454,7 +454,7 @@ public class SceneController : MonoBehaviour
             // Iron mode wipes progress for every level and pushes it to the cloud before the
             // explosion plays.
             GamePrefManager.ResetGameProgress(GameManager.Levels.Select(p => p.FileName).ToList());
-            CloudSyncManager.instance.SetAllLevesToCloud();
+            CloudSyncManager.instance.SetAllLevelsToCloud();
         }
         string extraInfo = isFromHazard ? "message_self_destruct_after_hazard" : "message_self_destruct";
         var text = LocalizationManager.instance.GetLocalizedValue(extraInfo);

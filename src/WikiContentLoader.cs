@@ -43,7 +43,7 @@ public class WikiContentLoader : SwipeScrollHorizontal
     {
         // Refreshes the arrows after every snap, so they match the page the pager lands on.
         SnapIsDone += UpdateButtons;
-        CloudSyncManager.instance.onCouldSyncedChange += RefreshUIOnSync;
+        CloudSyncManager.instance.onCloudSyncedChange += RefreshUIOnSync;
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ public class WikiContentLoader : SwipeScrollHorizontal
     void OnDestroy()
     {
         SnapIsDone -= UpdateButtons;
-        CloudSyncManager.instance.onCouldSyncedChange -= RefreshUIOnSync;
+        CloudSyncManager.instance.onCloudSyncedChange -= RefreshUIOnSync;
     }
     
     void OnDisable()

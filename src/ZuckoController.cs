@@ -41,7 +41,7 @@ public class ZuckoController : MonoBehaviour, IPlayerInput
         ("scratch", s => s.PlayScratching()),
         ("look_around", s => s.PlayLookAround()),
         ("stretch", s => s.PlayStretching()),
-        ("tap_legs", s => s.PaySteps())
+        ("tap_legs", s => s.PlaySteps())
     };
 
     [SerializeField]

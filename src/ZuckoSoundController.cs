@@ -237,7 +237,7 @@ public class ZuckoSoundController : MonoBehaviour, IZuckoSound
         PlayExtraSound(DANCING);
     }
 
-    public void PaySteps()
+    public void PlaySteps()
     {
         PlayExtraSound(TAPPING_LEGS);
     }

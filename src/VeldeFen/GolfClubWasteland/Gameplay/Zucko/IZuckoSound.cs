@@ -24,7 +24,7 @@ namespace VeldeFen.GolfClubWasteland.Gameplay.Zucko {
         void PlayLookAround();
         void PlayStretching();
         void PlayDancing();
-        void PaySteps();
+        void PlaySteps();
         void PlayEh();
     }
 }
