@@ -5,7 +5,7 @@ using static LevelTests;
 
 public class HazardTests
 {
-    [Fact] // Job 12: fire (checked on the stop) and water (on entry) put the ball back on the tee and count the stroke.
+    [Fact] // Fire (checked on the stop) and water (on entry) put the ball back on the tee and count the stroke.
     public void FireAndWaterPutTheBallBackAndCountTheStroke()
     {
         using var game = At(1);
@@ -18,7 +18,7 @@ public class HazardTests
         Assert.Equal(-7f, Ball.x, 2);
     }
 
-    [Fact] // Job 12: the cow eats the ball (AnimalLover); it comes back to the tee, shown, with the stroke counted.
+    [Fact] // The cow eats the ball (AnimalLover); it comes back to the tee, shown, with the stroke counted.
     public void TheCowEatsTheBallAndItComesBack()
     {
         using var game = At(2);
@@ -29,7 +29,7 @@ public class HazardTests
         Assert.True(Game.Find<TheBall>().GetComponent<Renderer>().enabled);
     }
 
-    [Fact] // Job 12 and its rule: a moving ball is out only past a 1-unit margin, a stopped one right past the bounds.
+    [Fact] // A moving ball is out only past a 1-unit margin, a stopped one right past the bounds.
     public void OutOfBoundsHasAMarginWhileMovingAndNoneOnceStopped()
     {
         using var game = At(0);
@@ -49,7 +49,7 @@ public class HazardTests
         Assert.Equal(-10.2f, Ball.x, 2);
     }
 
-    [Fact] // Job 13: the cow's tail flicks a ball stopped by it on (CowsBack), all in one stroke.
+    [Fact] // The cow's tail flicks a ball stopped by it on (CowsBack), all in one stroke.
     public void CowTailFlicksTheBallOn()
     {
         using var game = At(2);
@@ -59,7 +59,7 @@ public class HazardTests
         Assert.True(Ball.x < -0.4f || Ball.x > 0.6f);
     }
 
-    [Fact] // Job 13: a ball resting in the basket ends the stroke with the golfer at the basket's stand point.
+    [Fact] // A ball resting in the basket ends the stroke with the golfer at the basket's stand point.
     public void BallCatcherEndsTheStroke()
     {
         using var game = At(2);

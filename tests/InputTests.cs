@@ -6,7 +6,7 @@ public class InputTests
 {
     static Vector3 Ball => Game.Find<TheBall>().transform.position;
 
-    /// Job 5: a left drag shoots (stroke on the HUD, golfer walks beside the stopped ball); a right drag pans the camera.
+    /// A left drag shoots (stroke on the HUD, golfer walks beside the stopped ball); a right drag pans the camera.
     [Fact]
     public void MouseDragShootsAndRightDragPans()
     {
@@ -21,7 +21,7 @@ public class InputTests
         Assert.Equal(Ball.x, Game.Find<ZuckoController>().transform.position.x, 0);
     }
 
-    /// Job 6: Gameplay/Aim started and performed, then Gameplay/Shoot, takes a shot through PlayerInput.
+    /// Gameplay/Aim started and performed, then Gameplay/Shoot, takes a shot through PlayerInput.
     [Fact]
     public void GamepadAimAndShootActionsTakeAShot()
     {
@@ -32,7 +32,7 @@ public class InputTests
         Assert.True(Ball.x > -5);
     }
 
-    /// Job 6 and 8: the pause menu switches to the UI map (aim cancelled, Gameplay actions dead) and Cancel switches back.
+    /// The pause menu switches to the UI map (aim cancelled, Gameplay actions dead) and Cancel switches back.
     [Fact]
     public void PauseMenuSwitchesTheActionMap()
     {
@@ -48,7 +48,7 @@ public class InputTests
         Assert.Equal(-6, Ball.x, 1);
     }
 
-    /// Job 7: forceTouchControls takes TouchInput on a touch screen (fingers), else MouseInput (the mouse as a finger);
+    /// forceTouchControls takes TouchInput on a touch screen (fingers), else MouseInput (the mouse as a finger);
     /// a press let go while the pause menu is open leaves the input free, with no aim and no error; with the mouse, an aim
     /// let go under the menu shoots when play resumes.
     [Theory]
@@ -73,7 +73,7 @@ public class InputTests
         Assert.Contains("Strokes: 2", game.Screen);
     }
 
-    /// Job 8: pause stops time and the golfer's sounds, Cancel resumes; restart from the menu zeroes the strokes and reports.
+    /// Pause stops time and the golfer's sounds, Cancel resumes; restart from the menu zeroes the strokes and reports.
     [Fact]
     public void PauseMenuStopsTimeAndRestartsTheLevel()
     {

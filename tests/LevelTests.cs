@@ -23,7 +23,7 @@ public class LevelTests
     static void Replay(Game game) => game.Run("action Gameplay/Pause performed true", "action UI/SecondarySelect performed 1", "wait 2");
     static string Animation => Game.Find<ZuckoController>().GetComponent<SkeletonAnimation>().AnimationState.GetCurrent(0).Animation.Name;
 
-    [Fact] // Job 9: a story hole in one is logged, saved and rewarded, then the exit walk leads to Level_02. Started
+    [Fact] // A story hole in one is logged, saved and rewarded, then the exit walk leads to Level_02. Started
     // without an exchange code, the sign-in fails and nothing reaches Epic, yet the hole finishes.
     public void StoryHoleIsSavedAndTheGolferWalksOnToTheNextLevel()
     {
@@ -42,7 +42,7 @@ public class LevelTests
         Assert.True(Loaded("Level_02") && !Loaded("Level_01"));
     }
 
-    [Fact] // Job 10: a challenge hole shows the end screen (UI map) with strokes over par; Next goes on to Level_02 (Gameplay map).
+    [Fact] // A challenge hole shows the end screen (UI map) with strokes over par; Next goes on to Level_02 (Gameplay map).
     public void ChallengeHoleShowsTheEndScreenAndNextGoesOn()
     {
         using var game = At(0, 1);
@@ -56,7 +56,7 @@ public class LevelTests
         Assert.Equal("Gameplay", Game.Find<PlayerInput>().currentActionMap.name);
     }
 
-    [Fact] // Job 10 and the challenge limit: on par 3 two strokes go on, the third self-destructs the ball and resets.
+    [Fact] // The challenge limit: on par 3 two strokes go on, the third self-destructs the ball and resets.
     public void ChallengeSelfDestructsOnReachingParAndResetsTheLevel()
     {
         using var game = At(0, 1);
@@ -80,7 +80,7 @@ public class LevelTests
         Assert.True(Ball.x > -5);
     }
 
-    [Fact] // Job 10: the last level gives Challenge; the end screen's Replay restarts it, Previous loads Level_04.
+    [Fact] // The last level gives Challenge; the end screen's Replay restarts it, Previous loads Level_04.
     public void LastChallengeLevelGivesChallengeAndTheEndScreenReplaysOrGoesBack()
     {
         using var game = At(4, 1);
@@ -96,7 +96,7 @@ public class LevelTests
         Assert.True(Loaded("Level_04"));
     }
 
-    [Fact] // Job 11: in iron mode a hazard costs a stroke, wipes and syncs every score and restarts the game through "Void".
+    [Fact] // In iron mode a hazard costs a stroke, wipes and syncs every score and restarts the game through "Void".
     public void IronHazardWipesProgressAndRestartsTheGame()
     {
         using var game = At(0, 2);
@@ -113,7 +113,7 @@ public class LevelTests
         Assert.Contains("PRESS ANY KEY", game.Screen);
     }
 
-    [Fact] // Job 11: beating the last level in iron mode plays the iron answer, then gives IronWill and the end screen.
+    [Fact] // Beating the last level in iron mode plays the iron answer, then gives IronWill and the end screen.
     public void BeatingTheLastIronLevelGivesIronWill()
     {
         using var game = At(4, 2);
@@ -126,7 +126,7 @@ public class LevelTests
         Assert.Contains("YOU SCORED 1/5", game.Screen);
     }
 
-    [Fact] // Job 14: on Old Mall both sale signs, the bar and a drop through the hoop each give theirs; the zone makes him dance.
+    [Fact] // On Old Mall both sale signs, the bar and a drop through the hoop each give theirs; the zone makes him dance.
     public void OldMallSignsBarHoopAndDanceZoneGiveTheirAchievements()
     {
         using var game = At(3);
@@ -144,7 +144,7 @@ public class LevelTests
         Assert.Equal("dance", Animation);
     }
 
-    [Fact] // Job 14: idling in Dry Lake's zone, the golfer meditates only after 5 s (StandingAround).
+    [Fact] // Idling in Dry Lake's zone, the golfer meditates only after 5 s (StandingAround).
     public void IdlingFiveSecondsInTheZoneMeditates()
     {
         using var game = At(1);
@@ -155,7 +155,7 @@ public class LevelTests
         Assert.Equal("meditate", Animation);
     }
 
-    [Fact] // Job 14: one broken pane is not enough; breaking both in one shot gives BreaksSpines.
+    [Fact] // One broken pane is not enough; breaking both in one shot gives BreaksSpines.
     public void BreakingEveryPaneGivesBreaksSpines()
     {
         using var game = At(4);

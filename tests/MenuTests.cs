@@ -7,7 +7,7 @@ using Xunit;
 
 public class MenuTests
 {
-    /// Job 2: the pressing pad becomes the active device (the others switched off, then the scheme step on), the modes show.
+    /// The pressing pad becomes the active device (the others switched off, then the scheme step on), the modes show.
     [Fact]
     public void PressAnyKeyMakesThePressingDeviceActiveAndOpensTheModes()
     {
@@ -28,7 +28,7 @@ public class MenuTests
         Assert.Contains("[Analytics] screen_visit game_mode", game.Log.ToString());
     }
 
-    /// Job 2: a pad disconnecting switches every device back on.
+    /// A pad disconnecting switches every device back on.
     [Fact]
     public void DisconnectingADeviceEnablesTheOthersAgain()
     {
@@ -42,7 +42,7 @@ public class MenuTests
         Assert.True(keyboard.enabled);
     }
 
-    /// Job 3: prefs Init writes story mode, the default PlayerInput runs the UI map and its actions drive InGameGui.
+    /// Prefs Init writes story mode, the default PlayerInput runs the UI map and its actions drive InGameGui.
     [Fact]
     public void QuarantineInputWritesTheDefaultModeAndDrivesTheModeChoice()
     {
@@ -62,7 +62,7 @@ public class MenuTests
         Assert.DoesNotContain("IRON", game.Screen);
     }
 
-    /// Job 4: challenge saves smart balls, Level_01 starts, the camera pans to the ball (a shot during the pan is refused)
+    /// Challenge saves smart balls, Level_01 starts, the camera pans to the ball (a shot during the pan is refused)
     /// and input and pause come on.
     [Fact]
     public void ChallengeStartsTheFirstLevelWithInputOn()

@@ -28,7 +28,7 @@ public class ServiceTests
         return Game.Find<SceneController>().transform.parent.GetComponentInChildren<VideoPlayerUtility>(true);
     }
 
-    [Fact] // Job 15: the example started with an exchange code signs in, and the hole's achievements reach Epic for the new user.
+    [Fact] // The example started with an exchange code signs in, and the hole's achievements reach Epic for the new user.
     public void PlayScriptSignsInAndSendsTheHoleAchievementsToEpic()
     {
         var dir = AppContext.BaseDirectory;
@@ -43,7 +43,7 @@ public class ServiceTests
         Assert.Contains("[EOS] Unlocked FirstPar for puid-", log);
     }
 
-    [Fact] // Job 15: with the SDK already configured in the process the platform is not created, and boot goes on with no sign-in
+    [Fact] // With the SDK already configured in the process the platform is not created, and boot goes on with no sign-in
     // and no error.
     public void AlreadyConfiguredSdkSkipsTheSignInWithoutAnError()
     {
@@ -80,7 +80,7 @@ public class ServiceTests
         Assert.False(achievements.IsTaskCompleted(Par10));
     }
 
-    [Fact] // Job 17: the golfer's sounds: the geiger's volume and pitch by power, swing by power, the landing, sand landing, walking paused with the menu.
+    [Fact] // The golfer's sounds: the geiger's volume and pitch by power, swing by power, the landing, sand landing, walking paused with the menu.
     public void GolferSoundsFollowTheShotAndPauseWithTheMenu()
     {
         using var game = new Game().Play();
@@ -95,7 +95,7 @@ public class ServiceTests
             "[FMOD] resume" + walk, "[FMOD] stop" + walk);
     }
 
-    [Fact] // Jobs 18 and 9: holing the last story level gives Story and plays the ending: fade in, the clip with its audio,
+    [Fact] // Holing the last story level gives Story and plays the ending: fade in, the clip with its audio,
     // its end and fade out, then the mode choice.
     public void CinematicFadesInPlaysEndsAndFadesOut()
     {
@@ -126,7 +126,7 @@ public class ServiceTests
         Assert.Contains("STORY", game.Screen);
     }
 
-    [Fact] // Job 19: a restart clears the persistent objects and boots to the menu again, from which a level loads cleanly.
+    [Fact] // A restart clears the persistent objects and boots to the menu again, from which a level loads cleanly.
     public void RestartingTheGameBootsAgainToTheMenu()
     {
         using var game = new Game().Play();
@@ -144,7 +144,7 @@ public class ServiceTests
 
     class Solo : SingletonInstance<Solo> { }
 
-    [Fact] // Job 20: the small parts on their own objects, as a scene would hold them.
+    [Fact] // The small parts on their own objects, as a scene would hold them.
     public void SmallPartsDoTheirOneThing()
     {
         using var game = new Game();

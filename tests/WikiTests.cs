@@ -9,7 +9,7 @@ public class WikiTests
 
     static int Locked(Game game) => Regex.Matches(game.Screen, "strokes to unlock/").Count;
 
-    [Fact] // Job 16: the pause menu's wiki pages up to the first unplayed level, pages by arrow and held direction, reloads, closes.
+    [Fact] // The pause menu's wiki pages up to the first unplayed level, pages by arrow and held direction, reloads, closes.
     public void WikiFromThePauseMenuPagesReloadsAndCloses()
     {
         using var game = new Game().Play();
