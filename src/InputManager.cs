@@ -15,10 +15,10 @@ public class InputManager : MonoBehaviour, InputInterface
     private bool forceTouchControls = false;
 
 
-    private com.veldefen.input.IInput gameplay;
+    private IInput gameplay;
     private IExtendedInput extendedGameplay;
     
-    private com.veldefen.input.IMenuInput menu;
+    private IMenuInput menu;
     private PlayerInput playerInput;
     private InputActionMap gameplayActionMap;
     private InputActionMap uiActionMap;
@@ -30,7 +30,7 @@ public class InputManager : MonoBehaviour, InputInterface
     private void Awake()
     {
         // Needs a main camera that has a CameraController.
-        CameraController cc = Camera.main.GetComponent<CameraController>();
+        CameraController cameraController = Camera.main.GetComponent<CameraController>();
         var zucko = FindObjectOfType<ZuckoController>();
         var guide = FindObjectOfType<GuideController>();
         menu = FindObjectOfType<InGameGui>();
@@ -50,8 +50,8 @@ public class InputManager : MonoBehaviour, InputInterface
         LevelEndScreen.LevelEndShow += SwitchInput;
         ChooseGameModePanel.GameModeShow += SwitchInput;
 
-        var standaloneInput = forceTouchControls ? null : new StandaloneInput(cc, zucko, guide);
-        gameplay = standaloneInput != null ? standaloneInput : Input.touchSupported ? new TouchInput(cc, zucko, guide) : new MouseInput(cc, zucko, guide);
+        var standaloneInput = forceTouchControls ? null : new StandaloneInput(cameraController, zucko, guide);
+        gameplay = standaloneInput != null ? standaloneInput : Input.touchSupported ? new TouchInput(cameraController, zucko, guide) : new MouseInput(cameraController, zucko, guide);
         extendedGameplay = standaloneInput;
         Log.D($"InputManager Awake input = {this.gameplay}");
     }

@@ -36,7 +36,7 @@ public class VideoPlayerUtility : MonoBehaviour
 
     public void Update()
     {
-        if (videoPlayer.isPrepared == false) return;
+        if (!videoPlayer.isPrepared) return;
 
         // Counts as ended 10 frames before the last frame so the fade-out can begin while the clip
         // is still showing.

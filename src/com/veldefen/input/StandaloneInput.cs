@@ -265,14 +265,14 @@ namespace com.veldefen.input
                     currentIndex = 0;
                 }
 
-                Vector2 vector = Vector2.zero;
+                Vector2 sum = Vector2.zero;
 
                 for (int i = 0; i < aimVectors.Length; i++)
                 {
-                    vector += aimVectors[i];
+                    sum += aimVectors[i];
                 }
 
-                aimVector = AimCoefficient() * vector / aimVectors.Length;
+                aimVector = AimCoefficient() * sum / aimVectors.Length;
             }
         }
 
