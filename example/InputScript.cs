@@ -36,7 +36,7 @@ public class InputScript
         switch (w[0])
         {
             case "wait":
-                EngineHost.Run(F(w[1]), FrameTime);
+                EngineHost.Run(ParseFloat(w[1]), FrameTime);
                 return;
             case "screen":
                 output.WriteLine("== screen: " + string.Join(", ", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name)));
@@ -46,7 +46,7 @@ public class InputScript
                 output.WriteLine("== " + string.Join(' ', w.Skip(1)));
                 return;
             case "mouse":
-                if (w[1] == "move") Input.SetMousePosition(new Vector2(F(w[2]), F(w[3])));
+                if (w[1] == "move") Input.SetMousePosition(new Vector2(ParseFloat(w[2]), ParseFloat(w[3])));
                 else Input.SetMouseButton(w[2] == "right" ? 1 : 0, w[1] == "press");
                 break;
             case "key":
@@ -57,7 +57,7 @@ public class InputScript
                 device.SetButton(w[2], w[3] == "press");
                 break;
             case "touch":
-                Touch(int.Parse(w[1]), Enum.Parse<TouchPhase>(w[2], true), w.Length > 4 ? new Vector2(F(w[3]), F(w[4])) : (Vector2?)null);
+                Touch(int.Parse(w[1]), Enum.Parse<TouchPhase>(w[2], true), w.Length > 4 ? new Vector2(ParseFloat(w[3]), ParseFloat(w[4])) : (Vector2?)null);
                 break;
             case "action":
                 var names = w[1].Split('/');
@@ -105,13 +105,13 @@ public class InputScript
         Input.SetTouches(touches.Values.OrderBy(x => x.fingerId).ToArray());
     }
 
-    static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+    static float ParseFloat(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
     /// <summary>"x,y" is a Vector2, a number a float, "true"/"false" a button.</summary>
     static object Value(string s)
     {
         var p = s.Split(',');
-        if (p.Length == 2) return new Vector2(F(p[0]), F(p[1]));
-        return bool.TryParse(s, out var b) ? b : F(s);
+        if (p.Length == 2) return new Vector2(ParseFloat(p[0]), ParseFloat(p[1]));
+        return bool.TryParse(s, out var b) ? b : ParseFloat(s);
     }
 }

@@ -364,7 +364,7 @@ public class InGameGui : MonoBehaviour, IMenuInput
     private void OnLevelLoaded()
     {
         // No shot or aim while the camera pans down; the finished callback turns input on.
-        var input = FindObjectOfType<InputManager>() as InputInterface;
+        var input = FindObjectOfType<InputManager>();
         input.DisableInput();
         FindObjectOfType<SceneController>().StartLevel(MoveDownWithCamera, () =>
         {

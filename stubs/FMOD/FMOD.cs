@@ -57,7 +57,7 @@ namespace FMOD.Studio {
         public RESULT setVolume(float volume) => Do(s => { if (s.volume != volume) Log("volume " + (s.volume = volume).ToString("0.##", CultureInfo.InvariantCulture), s); });
         public RESULT setPitch(float pitch) => Do(s => { if (s.pitch != pitch) Log("pitch " + (s.pitch = pitch).ToString("0.##", CultureInfo.InvariantCulture), s); });
         public RESULT setParameterByName(string name, float value) => Do(s => Log(name + " " + value.ToString("0.##", CultureInfo.InvariantCulture), s));
-        public RESULT set3DAttributes(FMOD.ATTRIBUTES_3D attributes) => Do(s => { });
+        public RESULT set3DAttributes(ATTRIBUTES_3D attributes) => Do(s => { });
     }
 }
 
