@@ -469,8 +469,7 @@ public class SceneController : MonoBehaviour
         yield return new WaitForSeconds(1);
         ball.HideBall();
         ball.TriggerExplosion();
-        // Reuses the 1.3 second constant as the explosion's display time.
-        yield return new WaitForSeconds(PLAYER_HOLE_DISTANCE_TRIGGER_UN_LUCKY);
+        yield return new WaitForSeconds(1.3f);
         ball.DisableExplosion();
         if (ironMode)
         {
