@@ -12,8 +12,7 @@ public class BasketaballAchievement : MonoBehaviour
     [SerializeField]  private TheBall    ball;
     public SkeletonAnimation skeletonAnimation;
     [SpineAnimation(dataField: "skeletonAnimation")]
-    public 
-        string       fireball;
+    public string fireball;
 
     private Spine.AnimationState spineAnimationState;
 

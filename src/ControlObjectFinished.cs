@@ -27,7 +27,7 @@ public abstract class ControlObjectFinished : ResetableGameObject
 
     public override void ResetState()
     {
-        Log.D($"ResetState default implementation for ControlObjectFinished");
+        Log.D("ResetState default implementation for ControlObjectFinished");
     }
 
     protected void ControlFinished()

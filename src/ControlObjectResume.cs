@@ -27,7 +27,7 @@ public abstract class ControlObjectResume : ResetableGameObject
 
     public override void ResetState()
     {
-        Log.D($"ResetState default implementation for ControlObjectResume");
+        Log.D("ResetState default implementation for ControlObjectResume");
     }
 
     protected void ControlFinished()

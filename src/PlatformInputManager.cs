@@ -62,7 +62,7 @@ public class PlatformInputManager : MonoBehaviour
         // Same one-second wait after each scene load before looking up the new PlayerInput.
         yield return new WaitForSeconds(1);
         playerInput = FindObjectOfType<PlayerInput>();
-        VelnoTro.Log($"<color=yellow>Finded Player input => " + playerInput + "</color>");
+        VelnoTro.Log("<color=yellow>Finded Player input => " + playerInput + "</color>");
     }
 
     private void InputSystem_OnDeviceChange(InputDevice input, InputDeviceChange change)

@@ -38,7 +38,7 @@ public class WikiEntry : ScrollListElement
         
         title.text = LocalizationManager.instance.GetLocalizedValue(level.FileName).Replace('\n', ' ');
         // The number is 1-based: index 0 shows as "... 1:".
-        label.text = $"{LocalizationManager.instance.GetLocalizedValue(ENTRY_LABEL)} {(index + 1).ToString()}:";
+        label.text = $"{LocalizationManager.instance.GetLocalizedValue(ENTRY_LABEL)} {index + 1}:";
 
         // The text is rebuilt from empty each time, so repeated updates don't pile up.
         entryText = "";
